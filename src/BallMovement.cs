@@ -126,7 +126,7 @@ public class BallMovement : MonoBehaviour {
 	}
 	
 	void OnCollisionEnter2D(Collision2D col) {
-		if(GameManager._GameState == GameState.Normal) {
+		if(GameManager._GameState == GameState.IN_WAVE) {
 			// SET ACCELERATED TO FALSE
 			_Accelerated = false;
 		

@@ -9,6 +9,38 @@ using UnityEngine.SocialPlatforms;
 using System.Security.Cryptography;
 using System.Text;
 
+public enum nextScreen { MainScreen, PackSelect, LevelSelect }
+
+public enum levelState { Locked, Unblocked, OneStar, TwoStars, ThreeStars }
+
+public struct LevelInfo {
+	public float score;
+	public levelState state;
+}
+
+public enum achievementType {
+	UnlockedExplosionPowerUp, UnlockedMultiballPowerUp, UnlockedGoThroughPowerUp, UnlockedFingerPowerUp,
+	UnlockedSpeedPowerUp, UnlockedShootPowerUp, ScoreOver50000InAWave,
+	BeatFirstWave, UseExplosionFirstTime, UseMultiballFirstTime, UseGoThroughFirstTime, UseFingerFirstTime,
+	UseSpeedFirstTime, UseShootFirstTime, Hit10EnemiesInARow, Hit20EnemiesInARow, Hit40EnemiesInARow,
+	FinishLessThan1SecondRemaining, FinishInLessThanHalfTheTotalTime, Destroy99Enemies, Destroy300Enemies,
+	Destroy1000Enemies, Destroy5000Enemies, Kill100EnemiesWithExplosion, BeatLevelWithoutPowerUps,
+	CompleteWorld1, CompleteWorld2, CompleteWorld3, CompleteWorld4, CompletePuzzle, Collect20PowerUps,
+	Collect100PowerUps, ExplosionAndSpeed, ExplosionAndFinger, FingerAndRazor, RazorAndSpeed, AllStarsAcquired,
+	ReachEndlessWave5, ReachEndlessWave15
+}
+
+[Serializable]
+public class achivementData {
+	public string name;
+	public string description;
+	public float goalValue;
+	public Sprite sprite;
+	public float currentValue;
+	public bool unlocked;
+	public bool shown;
+}
+
 public class DataManager : MonoBehaviour {
 	public const int _StarsToUnlockPuzzle = 60;
 	public static DataManager _Reference;
@@ -139,7 +171,7 @@ public class DataManager : MonoBehaviour {
 			for(int wave = 0 ; wave < LevelReader._Reference._Worlds[world].waves.Count ; wave++){
 				LevelInfo lvlInfo;
 				lvlInfo.score = 0;
-				lvlInfo.state = levelState.Unblocked;
+				lvlInfo.state = levelState.Locked;
 				levelsInfo[world].Add(lvlInfo);
 			}
 		}
@@ -251,7 +283,7 @@ public class DataManager : MonoBehaviour {
 
 			for(int wave = 0 ; wave < LevelReader._Reference._Worlds[world].waves.Count ; wave++){
 				if(!data[0].TryGetValue("level_"+ world +"_"+ wave ,out s))
-					s = levelState.Blocked.ToString();
+					s = levelState.Locked.ToString();
 
 				LevelInfo lvlInfo;
 				lvlInfo.state = (levelState)(Enum.Parse(typeof(levelState), s));

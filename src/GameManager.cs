@@ -1,6 +1,12 @@
 using System;
 using UnityEngine;
 
+public enum GameState { WAVE_START, MOVE_PADDLE, IN_WAVE, WAVE_END, SHOW_RESULTS, GAME_OVER, GAME_OVER_RESULTS, PAUSE, END }
+
+public enum GUIState { SHOW, WAIT, TRANSITION }
+
+public enum NextActionType { NEXT_WAVE, RESTART, MENU }
+
 public class GameManager : MonoBehaviour {
 
     //This is the actual reference of the manager
@@ -964,7 +970,7 @@ public class GameManager : MonoBehaviour {
         //Check for achivements
         //---------------------------
         bool _AllLevelsUnblocked = true;
-        for (int i = 0; i < DataManager._Reference.levelsInfo.Count; ++i) {
+        for (int i = 0; i < LevelReader._CowWorldIndex; ++i) {
             for (int j = 0; j < DataManager._Reference.levelsInfo[i].Count; ++j) {
                 if (DataManager._Reference.levelsInfo[i][j].state == levelState.Locked) {
                     _AllLevelsUnblocked = false;
@@ -977,8 +983,7 @@ public class GameManager : MonoBehaviour {
         }
 
         if (_AllLevelsUnblocked) {
-            // The cow world opens only when no level is locked anywhere, including the cow world's
-            // own first level, which is checked right after.
+            // The cow world, the last one, opens only when no level of the worlds before it is locked.
             if (DataManager._Reference.levelsInfo[LevelReader._CowWorldIndex][0].state == levelState.Locked) {
                 DataManager.NotifyAchievement(achievementType.AllStarsAcquired, 1);
                 _WaveInfo.state = levelState.Unblocked;

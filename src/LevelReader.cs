@@ -3,6 +3,82 @@ using System.Xml;
 using UnityEngine;
 
 /// <summary>
+/// Movement read from the level file; the obstacles of one cluster, line or circle share it.
+/// </summary>
+public class MoveInfo
+{
+	public float rotationSpeed;
+	public Vector2 rotationPivot;
+	public float moveSpeed;
+	public Vector2 moveDistance;
+	public Vector2 moveOffset;
+}
+
+/// <summary>
+/// One obstacle to spawn. A hit point count or size of 0 and a colour with alpha 0 mean "keep the prefab's".
+/// </summary>
+public class Obstacle
+{
+	public GameObject obstacle;
+	public Vector2 position;
+	public float rotation;
+	public float hitPoints;
+	public float size;
+	public Color color;
+	public MoveInfo moveInfo = new MoveInfo();
+	public float avoidSpeed;
+	public bool chainDestroy;
+}
+
+public enum ClusterLayout { square, hexagonal }
+
+public class Cluster
+{
+	public int obstacleType;
+	public Vector2 startPosition;
+	public Vector2 endPosition;
+	public ClusterLayout layout;
+	public float spacing;
+	public float rotation;
+	public float hitPoints;
+	public float size;
+	public Color color;
+	public MoveInfo moveInfo = new MoveInfo();
+	public float avoidSpeed;
+}
+
+public class Line
+{
+	public int obstacleType;
+	public Vector2 startPosition;
+	public Vector2 endPosition;
+	public float spacing;
+	public float rotation;
+	public float hitPoints;
+	public float size;
+	public Color color;
+	public MoveInfo moveInfo = new MoveInfo();
+	public float avoidSpeed;
+}
+
+public class Circle
+{
+	public int obstacleType;
+	public Vector2 center;
+	public float degreesCovered;
+	public float radius;
+	public float rotationOfCircle;
+	public float spacing;
+	public float rotationElement;
+	public float hitPoints;
+	public float size;
+	public Color color;
+	public int chainStarter;
+	public MoveInfo moveInfo = new MoveInfo();
+	public float avoidSpeed;
+}
+
+/// <summary>
 /// One wave of a world: the obstacles it spawns and its time value, parsed from the wave's "time"
 /// attribute as a whole number.
 /// </summary>

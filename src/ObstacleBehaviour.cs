@@ -47,7 +47,7 @@ public class ObstacleBehaviour : MonoBehaviour {
 			// Damage equal to or above the remaining points kills, so 10 HP takes exactly 10
 			// damage to destroy.
 			if(_CurrentHitPoints > damage){
-				SoundManager._Reference.Play(_Cow ? Sound.Cow : Sound.Damaged);
+				SoundManager._Reference.Play(_Cow ? Sound.Cow : Sound.ObstacleDamaged);
 				_CurrentHitPoints -= damage;
 				// Scale grows multiplicatively per hit; FixedUpdate eases it back from _HitSize to
 				// _InitSize over _BlinkTime.

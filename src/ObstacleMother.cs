@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum motherType { DEATH, HIT }
+
 /// <summary>
 /// Spawns _ChildNumber copies of _ObstacleChild on death or on every hit, depending on
 /// _InstantiateEvent.

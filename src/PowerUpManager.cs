@@ -1,6 +1,22 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum PowerUpType { EXPLOSIVE, MULTIPLE, GOTHROUGH, FINGER, EXPAND, MAGNET, SPEED, SHOOT }
+
+public enum Difficulty { Easy }
+
+[System.Serializable]
+public class PowerUp
+{
+	public GameObject PowerUpPrefab;
+	public float timeEffect;
+	public int waveUnblocked;
+	public bool cancelDefaultEffect;
+	public bool active;
+	public bool unblocked;
+	public float remainingTimeEffect;
+}
+
 /// <summary>
 /// Spawns one unlocked power-up at a time on a cooldown, cycling through a shuffled list of the
 /// unlocked types.
@@ -30,7 +46,7 @@ public class PowerUpManager : MonoBehaviour
 	
 	void Update () 
 	{
-		if(GameManager._GameState == GameState.Ingame && LevelReader._PuzzleWorldIndex != DataManager._StartingWorld)
+		if(GameManager._GameState == GameState.IN_WAVE && LevelReader._PuzzleWorldIndex != DataManager._StartingWorld)
 		{
 			if(remainingCooldown < 0 && unlockedPowerUps.Count > 0)
 			{
@@ -86,7 +102,7 @@ public class PowerUpManager : MonoBehaviour
 			// Blocked.
 			if(DataManager._Reference.levelsInfo[(int)Difficulty.Easy].Count > _PowerUps[i].waveUnblocked)
 			{
-				if(DataManager._Reference.levelsInfo[(int)Difficulty.Easy][_PowerUps[i].waveUnblocked].state != LevelState.Blocked)
+				if(DataManager._Reference.levelsInfo[(int)Difficulty.Easy][_PowerUps[i].waveUnblocked].state != levelState.Locked)
 				{
 					_PowerUps[i].unblocked = true;
 					unlockedPowerUps.Add((PowerUpType)i);

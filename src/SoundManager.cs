@@ -1,5 +1,10 @@
 using UnityEngine;
 
+public enum Sound { ObstacleDamaged, ObstacleDeath, Cow, GameOver, Toc, AchievementShow, BallPowerLoss, UnbreakableObjectHit,
+	PowerUp, Explosion, BuzzSaw, Zap, Load_Trap, Launch }
+
+public enum Music { MenuMusic, GameMusic, GameMusicAlt }
+
 /// <summary>
 /// Keeps one persistent set of music and effect sources across scenes.
 /// </summary>

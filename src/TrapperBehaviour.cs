@@ -1,5 +1,9 @@
 using UnityEngine;
 
+public enum trapType { SIMPLE, ROTATE_UNTIL_TRAP, ROTATE_AFTER_TRAP }
+
+public enum launchState { CENTERING, SPIN, LAUNCHING }
+
 /// <summary>
 /// Catches a powered ball, centres it, optionally spins until tap, then launches it along the
 /// trapper's down axis.
