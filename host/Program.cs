@@ -172,7 +172,7 @@ public static class Program
 		s.AppendLine("scene: " + Application.loadedLevelName);
 		if (GameManager._Reference != null && WaveManager._Reference != null && ScoreManager._Reference != null)
 		{
-			s.AppendLine(string.Format(CultureInfo.InvariantCulture, "state: {0}  wave: {1}/{2}  time: {3:0.0}  score: {4}  obstacles: {5}",
+			s.AppendLine(string.Format(CultureInfo.InvariantCulture, "state: {0}  wave: {1}/{2}  time: {3:0.0}  score: {4:0.##}  obstacles: {5}",
 				GameManager._GameState, DataManager._StartingWorld, GameManager._CurrentWave, GameManager._Reference._WaveTimeCurrent,
 				ScoreManager._Reference._CurrentWaveScore, WaveManager._Reference._CurrentObstacles.Count));
 		}

@@ -60,7 +60,7 @@ public class WaveManager : MonoBehaviour {
 
 	// Decided here and not in OnObstacleDeath: a dying mother adds its children in the same frame
 	void Update(){
-		if(!_Launched || _Ended){
+		if(!_Launched || _Ended || GameManager._GameState != GameState.IN_WAVE){
 			return;
 		}
 		for(int i = _CurrentObstacles.Count - 1; i >= 0; i--){

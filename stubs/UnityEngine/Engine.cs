@@ -293,7 +293,7 @@ namespace UnityEngine
 				try
 				{
 					if (arg == null) arg = pt.IsValueType ? Activator.CreateInstance(pt) : null;
-					else if (!pt.IsInstanceOfType(arg)) arg = pt.IsEnum ? Enum.ToObject(pt, arg) : Convert.ChangeType(arg, pt);
+					else if (!pt.IsInstanceOfType(arg)) arg = pt.IsEnum ? (arg is string text ? Enum.Parse(pt, text) : Enum.ToObject(pt, Convert.ToInt32(arg))) : Convert.ChangeType(arg, pt);
 				}
 				catch (Exception e) { Debug.LogError(target.GetType().Name + "." + name + ": bad argument: " + e.Message); return true; }
 				args = new[] { arg };

@@ -65,8 +65,9 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider { get; private set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
+		// The other side's body object when it has one, else the collider's own object.
+		public GameObject gameObject { get { Rigidbody2D body = collider.attachedRigidbody; return body != null ? body.gameObject : collider.gameObject; } }
+		public Transform transform { get { return gameObject.transform; } }
 
 		internal Collision2D(Collider2D other) { collider = other; }
 	}
