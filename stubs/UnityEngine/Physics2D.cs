@@ -98,6 +98,11 @@ namespace UnityEngine
 			else { ignoredLayers.Remove(LayerKey(layer1, layer2)); }
 		}
 
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+		{
+			return ignoredLayers.Contains(LayerKey(layer1, layer2));
+		}
+
 		public static Collider2D OverlapCircle(Vector2 point, float radius)
 		{
 			Collider2D[] all = Overlap(point, radius, true);
