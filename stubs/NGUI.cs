@@ -6,8 +6,8 @@ using UnityEngine;
 
 namespace AnimationOrTween
 {
-	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
-	public enum EnableCondition { DoNothing, EnableThenPlay, IgnoreDisabledState }
+	public enum Direction { Reverse = -1, Forward = 1 }
+	public enum EnableCondition { DoNothing, EnableThenPlay }
 	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
 }
 
@@ -143,7 +143,7 @@ public class UIPlayTween : MonoBehaviour
 		}
 		foreach (UITweener tw in go.GetComponents<UITweener>())
 		{
-			bool forward = playDirection == AnimationOrTween.Direction.Toggle ? !tw.forward : playDirection == AnimationOrTween.Direction.Forward;
+			bool forward = playDirection == AnimationOrTween.Direction.Forward;
 			if (disableWhenFinished != AnimationOrTween.DisableCondition.DoNotDisable)
 			{
 				bool disableForward = disableWhenFinished == AnimationOrTween.DisableCondition.DisableAfterForward;

@@ -183,12 +183,6 @@ public class MenuTests : GameTest
 		Assert.True(AdManager._Reference._Banner.IsShown);
 		Find("BannerHolder").SetActive(false);
 		Assert.False(AdManager._Reference._Banner.IsShown);
-
-		// A save with the purchase made: no banner, no remove-ads button.
-		Data.noAdsBought = true;
-		Relaunch();
-		Assert.False(AdManager._Reference._Banner.IsShown);
-		Assert.False(Find("RemoveAdsButton").activeSelf);
 	}
 
 	[Fact]

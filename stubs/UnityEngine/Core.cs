@@ -9,10 +9,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-		public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
@@ -52,7 +50,6 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -76,7 +73,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool asPrefab)
 		{
@@ -88,7 +84,6 @@ namespace UnityEngine
 			if (!asPrefab) Engine.Register(this);
 		}
 
-		public GameObject gameObject => this;
 		public bool activeSelf => _active;
 		public bool activeInHierarchy => _active && (transform._parent is null || transform._parent.gameObject.activeInHierarchy);
 
@@ -107,8 +102,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(Transform)) return transform;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && GetComponent(req) is null) AddComponent(req);
+				if (r.m_Type0 != null && GetComponent(r.m_Type0) is null) AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
@@ -163,9 +157,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) => Message(methodName, null, false, options, false);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => Message(methodName, value, true, options, false);
 		public void BroadcastMessage(string methodName) => Message(methodName, null, false, SendMessageOptions.RequireReceiver, true);
-		public void BroadcastMessage(string methodName, object parameter) => Message(methodName, parameter, true, SendMessageOptions.RequireReceiver, true);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => Message(methodName, null, false, options, true);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => Message(methodName, parameter, true, options, true);
 
 		void Message(string methodName, object arg, bool hasArg, SendMessageOptions options, bool broadcast)
 		{
@@ -208,19 +200,7 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-
 		public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
-		public Camera camera => GetComponent<Camera>();
-		public Animation animation => GetComponent<Animation>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-		public Renderer renderer => GetComponent<Renderer>();
 	}
 
 	public class Component : Object
@@ -231,22 +211,15 @@ namespace UnityEngine
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 
 		public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
 		public void BroadcastMessage(string methodName) => gameObject.BroadcastMessage(methodName);
-		public void BroadcastMessage(string methodName, object parameter) => gameObject.BroadcastMessage(methodName, parameter);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => gameObject.BroadcastMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => gameObject.BroadcastMessage(methodName, parameter, options);
 
 		public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
 		public Camera camera => GetComponent<Camera>();
@@ -271,9 +244,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Pending(this, methodName, Engine.time + time));
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this));
-		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName);
 		public static void print(object message) => Debug.Log(message);
 	}
 }

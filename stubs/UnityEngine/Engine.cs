@@ -27,10 +27,9 @@ namespace UnityEngine
 		static readonly Dictionary<string, Scene> scenes = new Dictionary<string, Scene>();
 		static List<GameObject> built;
 		static string pendingLevel;
-		internal static double time, unscaledTime, fixedAccum;
+		internal static double time, fixedAccum;
 		internal static float frameDelta;
 		internal static bool inFixed;
-		internal static int frameCount;
 
 		public static bool QuitRequested;
 		public static IEnumerable<GameObject> LiveObjects => objects.ToArray();
@@ -40,7 +39,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			objects.Clear(); invokes.Clear(); delayedDestroys.Clear(); pendingDestroys.Clear(); startQueue.Clear(); scenes.Clear();
 			built = null; pendingLevel = null;
-			time = unscaledTime = fixedAccum = 0; frameDelta = 0; inFixed = false; frameCount = 0;
+			time = fixedAccum = 0; frameDelta = 0; inFixed = false;
 			Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; Time.unscaledDeltaTime = 0f;
 			Application.loadedLevel = 0; Application.loadedLevelName = "";
 			QuitRequested = false;
@@ -53,11 +52,6 @@ namespace UnityEngine
 		public static GameObject NewPrefab(string name) => new GameObject(name, true);
 
 		internal static void LoadLevel(string name) => pendingLevel = name;
-		internal static void LoadLevel(int index)
-		{
-			foreach (Scene s in scenes.Values) if (s.index == index) { pendingLevel = s.name; return; }
-			Debug.LogError("Level " + index + " couldn't be loaded");
-		}
 
 		public static void Run(float seconds)
 		{
@@ -69,11 +63,9 @@ namespace UnityEngine
 		public static void Step()
 		{
 			const float dt = 1f / 60f;
-			frameCount++;
 			Time.unscaledDeltaTime = dt;
 			frameDelta = dt * Time.timeScale;
 			time += frameDelta;
-			unscaledTime += dt;
 			RunStarts();
 			fixedAccum += frameDelta;
 			while (Time.fixedDeltaTime > 0 && fixedAccum >= Time.fixedDeltaTime - 1e-6)
@@ -119,12 +111,6 @@ namespace UnityEngine
 				ProcessDestroys();
 			}
 			Input.EndFrame();
-		}
-
-		// The host calls this when the application gains or loses focus.
-		public static void SendFocus(bool focus)
-		{
-			foreach (MonoBehaviour mb in Behaviours()) if (mb.awoken) Call(mb, "OnApplicationFocus", focus, true);
 		}
 
 		static List<MonoBehaviour> Behaviours()
@@ -435,10 +421,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float unscaledDeltaTime;
 		public static float deltaTime => Engine.inFixed ? fixedDeltaTime : Engine.frameDelta;
-		public static float time => (float)Engine.time;
-		public static float unscaledTime => (float)Engine.unscaledTime;
-		public static float realtimeSinceStartup => (float)Engine.unscaledTime;
-		public static int frameCount => Engine.frameCount;
 	}
 
 	public static class Application
@@ -447,7 +429,6 @@ namespace UnityEngine
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isEditor => false;
 
 		public static string persistentDataPath
 		{
@@ -456,7 +437,6 @@ namespace UnityEngine
 		}
 
 		public static void LoadLevel(string name) => Engine.LoadLevel(name);
-		public static void LoadLevel(int index) => Engine.LoadLevel(index);
 		public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
 		public static void Quit() { Engine.QuitRequested = true; Console.WriteLine("Quit"); }
 	}
@@ -471,7 +451,6 @@ namespace UnityEngine
 			LogHook?.Invoke(s);
 		}
 		public static void Log(object message) => Write(message);
-		public static void LogWarning(object message) => Write(message);
 		public static void LogError(object message) => Write(message);
 	}
 
@@ -486,7 +465,6 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; private set; } = "";
 	}
@@ -507,8 +485,6 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor = Color.black;
-		public float depth;
 
 		public static Camera main
 		{

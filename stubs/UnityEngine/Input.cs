@@ -3,20 +3,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319 }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { Escape = 27 }
+	public enum TouchPhase { Began }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
 	public static class Input
 	{
-		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+		static readonly bool[] held = new bool[3], down = new bool[3];
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; set; }
@@ -25,14 +23,12 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) => default;
 		public static bool GetMouseButton(int button) => held[button];
 		public static bool GetMouseButtonDown(int button) => down[button];
-		public static bool GetMouseButtonUp(int button) => up[button];
 		public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
-		// Host side: a press makes GetMouseButtonDown true during the next frame only (a release likewise for Up).
+		// Host side: a press makes GetMouseButtonDown true during the next frame only.
 		public static void SetMouseButton(int button, bool isHeld)
 		{
 			if (isHeld && !held[button]) down[button] = true;
-			if (!isHeld && held[button]) up[button] = true;
 			held[button] = isHeld;
 		}
 
@@ -41,7 +37,6 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			System.Array.Clear(down);
-			System.Array.Clear(up);
 			keysDown.Clear();
 		}
 

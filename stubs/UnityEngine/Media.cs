@@ -6,14 +6,12 @@ namespace UnityEngine
 {
 	public class Sprite : Object
 	{
-		public Sprite() { }
 		public Sprite(string name) { this.name = name; }
 	}
 
 	public class Material : Object
 	{
 		public Material() { }
-		public Material(string name) { this.name = name; }
 	}
 
 	public class Renderer : Component
@@ -37,15 +35,9 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		Vector3[] positions = new Vector3[2];
-		public float startWidth { get; private set; } = 1;
-		public float endWidth { get; private set; } = 1;
-		public int vertexCount { get { return positions.Length; } }
-
-		public void SetVertexCount(int count) { Array.Resize(ref positions, Math.Max(count, 0)); }
-		public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < positions.Length) positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetVertexCount(int count) { }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetWidth(float start, float end) { }
 	}
 
 	public class TextMesh : Component
@@ -54,14 +46,13 @@ namespace UnityEngine
 		public int fontSize = 13;
 	}
 
-	// Emission is only counted; `renderer` (Component's shortcut) is the Renderer on the same object.
+	// Emission shows nothing; `renderer` (Component's shortcut) is the Renderer on the same object.
 	public class ParticleSystem : Component
 	{
 		public Color startColor = new Color(1, 1, 1, 1);
 		public bool enableEmission = true;
-		public int emittedCount { get; private set; }
 
-		public void Emit(int count) { emittedCount += count; }
+		public void Emit(int count) { }
 	}
 
 	public class AudioClip : Object
@@ -174,8 +165,6 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public string lastPlayed { get; private set; }
-
-		public void Play(string stateName) { lastPlayed = stateName; }
+		public void Play(string stateName) { }
 	}
 }

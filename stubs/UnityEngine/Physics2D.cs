@@ -78,7 +78,6 @@ namespace UnityEngine
 		{
 			switch (name)
 			{
-				case "Default": return 0;
 				case "Ball": return 8;
 				case "GoThroughObstacle": return 9;
 				default: return -1;

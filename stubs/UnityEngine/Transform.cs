@@ -28,10 +28,7 @@ namespace UnityEngine
 
 		public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 		public Transform root => _parent is null ? this : _parent.root;
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -51,7 +48,6 @@ namespace UnityEngine
 		// Setting the parent keeps the world position, rotation and (as far as it can) scale.
 		public Transform parent { get => _parent; set => SetParent(value, true); }
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (ReferenceEquals(p, _parent)) return;
