@@ -301,7 +301,7 @@ namespace UnityEngine
 			for (Type t = c.GetType(); !IsEngineBase(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
 				{
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || ((f.Attributes & FieldAttributes.NotSerialized) != 0) || f.IsInitOnly || f.GetValue(c) != null) continue;
+					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
 					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (IsList(ft) || IsPlainSerializable(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
@@ -368,7 +368,7 @@ namespace UnityEngine
 
 		static bool Copied(FieldInfo f)
 		{
-			if (((f.Attributes & FieldAttributes.NotSerialized) != 0) || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
+			if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			if (f.DeclaringType.Assembly == stubs) return true;
 			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serializable(f.FieldType);
 		}
