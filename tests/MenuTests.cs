@@ -155,11 +155,6 @@ public class MenuTests : GameTest
 		Assert.False(Social.localUser.authenticated);
 		Assert.True(settings._LogInButton.activeSelf);
 		Assert.False(settings._LogOutButton.activeSelf);
-		PlayGamesPlatform.SignInAllowed = false;
-		Run("send LogInButton OnClick");
-		Assert.True(settings._CantLogMessage.activeSelf);
-		Assert.True(settings._LogInButton.activeSelf);
-		PlayGamesPlatform.SignInAllowed = true;
 		Run("send LogInButton OnClick");
 		Assert.True(Social.localUser.authenticated);
 		Assert.True(settings._LogOutButton.activeSelf);

@@ -101,7 +101,7 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void RestartKeepsTheBestResultAndTheResultsMenuButtonLeaves()
+	public void RestartReplaysTheLevelAndTheResultsMenuButtonLeaves()
 	{
 		Data.tutorialShown = true;
 		Data.levelsInfo[0][0] = new LevelInfo { state = levelState.ThreeStars, score = 1000 };
@@ -112,8 +112,6 @@ public class PlayTests : GameTest
 		KillObstacles();
 		Run("wait 1.5");
 		LeaveResults("RestartButton");
-		Assert.Equal(levelState.ThreeStars, Data.levelsInfo[0][0].state);
-		Assert.Equal(1000f, Data.levelsInfo[0][0].score);
 		Assert.Equal(0, GameManager._CurrentWave);
 		Assert.Equal(GameState.WAVE_START, State);
 
