@@ -1,7 +1,6 @@
 // Stand-in for the NGUI user-interface kit: tweens, play-tween triggers, buttons, widgets and event delegates.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace AnimationOrTween
@@ -20,7 +19,6 @@ public class EventDelegate
 	public bool oneShot;
 	[NonSerialized] Action callback; // code callbacks are not kept by cloning, as in the engine
 
-	public EventDelegate() { } // for cloning
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 	public EventDelegate(Action callback) { this.callback = callback; }
 
@@ -28,12 +26,7 @@ public class EventDelegate
 	{
 		if (callback != null) { callback(); return; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-			if (m != null) { ((Action)Delegate.CreateDelegate(typeof(Action), target, m))(); return; }
-		}
-		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()");
+		if (!Engine.Call(target, methodName, null, false)) Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()");
 	}
 
 	// Runs every delegate of the list; one-shot ones are removed as they run.

@@ -15,7 +15,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
 	public class Object
 	{
@@ -162,6 +161,7 @@ namespace UnityEngine
 		void Message(string methodName, object arg, bool hasArg, SendMessageOptions options, bool broadcast)
 		{
 			if (prefab || destroyed) return;
+			if (!activeInHierarchy) { if (options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!"); return; }
 			int received = 0;
 			List<GameObject> targets = new List<GameObject> { this };
 			if (broadcast)
@@ -177,19 +177,7 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			string[] parts = name.TrimStart('/').Split('/');
-			foreach (GameObject go in Engine.objects)
-			{
-				if (go.name != parts[parts.Length - 1] || !go.activeInHierarchy) continue;
-				Transform t = go.transform;
-				bool match = true;
-				for (int i = parts.Length - 2; i >= 0 && match; i--)
-				{
-					t = t._parent;
-					match = t is not null && t.gameObject.name == parts[i];
-				}
-				if (match && (!name.StartsWith("/") || t._parent is null)) return go;
-			}
+			foreach (GameObject go in Engine.objects) if (go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
 
@@ -227,7 +215,7 @@ namespace UnityEngine
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 		public Renderer renderer => GetComponent<Renderer>();
 
-		// Called by the engine once per frame, after LateUpdate, for every component of every active live object.
+		// Called by the engine once per frame, after LateUpdate, for every enabled component of every active live object.
 		protected internal virtual void EngineFrame(float deltaTime) { }
 	}
 

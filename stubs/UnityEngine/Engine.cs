@@ -80,9 +80,8 @@ namespace UnityEngine
 				}
 				finally { inFixed = false; }
 			}
-			foreach (Pending p in invokes.Where(i => i.due <= time + 1e-9).OrderBy(i => i.due).ToList())
+			foreach (Pending p in TakeDue(invokes).OrderBy(i => i.due))
 			{
-				invokes.Remove(p);
 				if (p.target && !Call((MonoBehaviour)p.target, p.method, null, false))
 					Debug.LogError("Trying to Invoke method: " + p.target.GetType().Name + "." + p.method + " couldn't be called.");
 			}
@@ -93,15 +92,11 @@ namespace UnityEngine
 			{
 				if (go.destroyed || !go.activeInHierarchy) continue;
 				foreach (Component c in go.components.ToArray())
-					if (!c.destroyed)
+					if (c.on)
 						try { c.EngineFrame(frameDelta); }
 						catch (Exception e) { LogException(c, "EngineFrame", e); }
 			}
-			foreach (Pending p in delayedDestroys.Where(d => d.due <= time + 1e-9).ToList())
-			{
-				delayedDestroys.Remove(p);
-				Destroy(p.target, 0f);
-			}
+			foreach (Pending p in TakeDue(delayedDestroys)) Destroy(p.target, 0f);
 			ProcessDestroys();
 			if (pendingLevel != null)
 			{
@@ -111,6 +106,15 @@ namespace UnityEngine
 				ProcessDestroys();
 			}
 			Input.EndFrame();
+		}
+
+		// Removes and returns, in the order they were added, the entries due by now.
+		static List<Pending> TakeDue(List<Pending> list)
+		{
+			Predicate<Pending> due = p => p.due <= time + 1e-9;
+			List<Pending> taken = list.FindAll(due);
+			list.RemoveAll(due);
+			return taken;
 		}
 
 		static List<MonoBehaviour> Behaviours()
@@ -125,7 +129,7 @@ namespace UnityEngine
 		static void ForEachBehaviour(string method)
 		{
 			foreach (MonoBehaviour mb in Behaviours())
-				if (mb.on && mb.started && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, method, null, false);
+				if (mb.on && mb.started) Call(mb, method, null, false);
 		}
 
 		static void RunStarts()
@@ -301,13 +305,14 @@ namespace UnityEngine
 			for (Type t = c.GetType(); !IsEngineBase(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
 				{
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null) continue;
+					if (!SerializedField(f) || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
 					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (IsList(ft) || IsPlainSerializable(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
 				}
 		}
 
+		static bool SerializedField(FieldInfo f) => f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly;
 		static bool IsEngineBase(Type t) => t == null || t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object);
 		static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 		static bool IsPlainSerializable(Type t) => t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
@@ -370,7 +375,7 @@ namespace UnityEngine
 		{
 			if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			if (f.DeclaringType.Assembly == stubs) return true;
-			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && Serializable(f.FieldType);
+			return SerializedField(f) && Serializable(f.FieldType);
 		}
 
 		static bool Serializable(Type t)
@@ -396,12 +401,11 @@ namespace UnityEngine
 				for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
 				return na;
 			}
-			if (IsList(t) || v is IDictionary && t.IsGenericType)
+			if (IsList(t))
 			{
-				object n = Activator.CreateInstance(t);
+				IList n = (IList)Activator.CreateInstance(t);
 				map[v] = n;
-				if (n is IList l) foreach (object e in (IList)v) l.Add(CopyValue(e, map));
-				else foreach (DictionaryEntry e in (IDictionary)v) ((IDictionary)n)[CopyValue(e.Key, map)] = CopyValue(e.Value, map);
+				foreach (object e in (IList)v) n.Add(CopyValue(e, map));
 				return n;
 			}
 			if (t.Assembly == typeof(object).Assembly || !(t.IsValueType || t.Assembly == stubs || IsPlainSerializable(t))) return v;

@@ -61,7 +61,7 @@ namespace UnityEngine
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 	}
 
-	// Plays for clip length / pitch seconds of game time (1 s without a clip), forever when looping.
+	// Plays for clip length / pitch seconds of real time, whatever Time.timeScale is (1 s without a clip), forever when looping.
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -84,7 +84,7 @@ namespace UnityEngine
 		protected internal override void EngineFrame(float deltaTime)
 		{
 			if (!playing || loop) return;
-			remaining -= deltaTime;
+			remaining -= Time.unscaledDeltaTime;
 			if (remaining <= 0) playing = false;
 		}
 	}
@@ -145,7 +145,6 @@ namespace UnityEngine
 
 		protected internal override void EngineFrame(float deltaTime)
 		{
-			if (!enabled) return;
 			foreach (AnimationState state in states)
 			{
 				if (!state.enabled) continue;

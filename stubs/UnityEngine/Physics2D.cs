@@ -10,11 +10,10 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public bool isKinematic;
 
-		// Degrees around z, read from and written to the transform.
+		// Degrees around z, read from the transform.
 		public float rotation
 		{
 			get { return transform.rotation.eulerAngles.z; }
-			set { MoveRotation(value); }
 		}
 
 		public void MovePosition(Vector2 position)
@@ -122,34 +121,19 @@ namespace UnityEngine
 		// One fixed step: move bodies, resolve solid contacts, then send the contact messages.
 		internal static void Simulate(float step)
 		{
-			List<Collider2D> colliders = ActiveColliders();
+			List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+			List<Collider2D> colliders = ActiveColliders(bodies);
 			Rigidbody2D[] owner = new Rigidbody2D[colliders.Count];
 			for (int i = 0; i < colliders.Count; i++) owner[i] = colliders[i].attachedRigidbody;
-			List<Rigidbody2D> bodies = new List<Rigidbody2D>();
-			foreach (GameObject go in new List<GameObject>(Engine.LiveObjects))
-			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Rigidbody2D body in go.GetComponents<Rigidbody2D>())
-				{
-					if (body != null && !body.isKinematic && !HasMovingAncestor(body)) bodies.Add(body);
-				}
-			}
 
 			// Sub-steps so that no body moves more than half of its smallest circle radius at once.
 			int steps = 1;
-			foreach (Rigidbody2D body in bodies)
+			for (int i = 0; i < colliders.Count; i++)
 			{
-				float smallest = float.MaxValue;
-				for (int i = 0; i < colliders.Count; i++)
-				{
-					CircleCollider2D circle = colliders[i] as CircleCollider2D;
-					if (circle != null && owner[i] == body) smallest = Math.Min(smallest, circle.WorldRadius);
-				}
-				float travel = body.velocity.magnitude * step;
-				if (smallest < float.MaxValue && smallest > 0 && travel > smallest * 0.5f)
-				{
-					steps = Math.Max(steps, (int)Math.Ceiling(travel / (smallest * 0.5f)));
-				}
+				CircleCollider2D circle = colliders[i] as CircleCollider2D;
+				if (circle == null || !bodies.Contains(owner[i])) continue;
+				float r = circle.WorldRadius, travel = owner[i].velocity.magnitude * step;
+				if (r > 0) steps = Math.Max(steps, (int)Math.Ceiling(travel / (r * 0.5f)));
 			}
 			steps = Math.Min(steps, 64);
 			float dt = step / steps;
@@ -222,13 +206,13 @@ namespace UnityEngine
 			}
 		}
 
-		// The message goes to the collider's object and to its body's object when that differs.
+		// The message goes to the collider's object and to its body's object when that differs; none while the collider's object is inactive.
 		static void Send(Collider2D self, string message, object arg)
 		{
 			if (self == null || self.gameObject == null || !self.gameObject.activeInHierarchy) return;
 			self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 			Rigidbody2D body = self.attachedRigidbody;
-			if (body != null && body.gameObject != self.gameObject && body.gameObject.activeInHierarchy)
+			if (body != null && body.gameObject != self.gameObject)
 			{
 				body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 			}
@@ -244,15 +228,17 @@ namespace UnityEngine
 			return false;
 		}
 
-		static List<Collider2D> ActiveColliders()
+		// The enabled colliders of the active objects; with `bodies`, also the non-kinematic bodies without a moving ancestor.
+		static List<Collider2D> ActiveColliders(List<Rigidbody2D> bodies = null)
 		{
 			List<Collider2D> list = new List<Collider2D>();
-			foreach (GameObject go in new List<GameObject>(Engine.LiveObjects))
+			foreach (GameObject go in Engine.objects)
 			{
 				if (!go.activeInHierarchy) continue;
-				foreach (Collider2D c in go.GetComponents<Collider2D>())
+				foreach (Component c in go.components)
 				{
-					if (c != null && c.enabled && (c is CircleCollider2D || c is BoxCollider2D)) list.Add(c);
+					if (c is Collider2D col && col.enabled) list.Add(col);
+					else if (bodies != null && c is Rigidbody2D body && !body.isKinematic && !HasMovingAncestor(body)) bodies.Add(body);
 				}
 			}
 			return list;
@@ -264,10 +250,7 @@ namespace UnityEngine
 			foreach (Collider2D c in ActiveColliders())
 			{
 				float nx, ny;
-				CircleCollider2D circle = c as CircleCollider2D;
-				float depth = circle != null ? CircleCircle(point.x, point.y, radius, circle, out nx, out ny)
-					: CircleBox(point.x, point.y, radius, (BoxCollider2D)c, out nx, out ny);
-				if (depth < 0) continue;
+				if (CircleVs(point.x, point.y, radius, c, out nx, out ny) < 0) continue;
 				found.Add(c);
 				if (firstOnly) break;
 			}
@@ -282,8 +265,7 @@ namespace UnityEngine
 			if (ca != null)
 			{
 				Vector3 p = ca.transform.position;
-				depth = cb != null ? CircleCircle(p.x, p.y, ca.WorldRadius, cb, out nx, out ny)
-					: CircleBox(p.x, p.y, ca.WorldRadius, (BoxCollider2D)b, out nx, out ny);
+				depth = CircleVs(p.x, p.y, ca.WorldRadius, b, out nx, out ny);
 				return depth > -Touch;
 			}
 			if (cb != null)
@@ -294,6 +276,13 @@ namespace UnityEngine
 				return depth > -Touch;
 			}
 			return false; // box-box is not handled
+		}
+
+		// A circle at (x, y) of radius r against a circle or box collider.
+		static float CircleVs(float x, float y, float r, Collider2D other, out float nx, out float ny)
+		{
+			CircleCollider2D circle = other as CircleCollider2D;
+			return circle != null ? CircleCircle(x, y, r, circle, out nx, out ny) : CircleBox(x, y, r, (BoxCollider2D)other, out nx, out ny);
 		}
 
 		static float CircleCircle(float x, float y, float r, CircleCollider2D other, out float nx, out float ny)

@@ -27,7 +27,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 forward => rotation * Vector3.forward;
 		public Transform root => _parent is null ? this : _parent.root;
 
@@ -77,15 +77,8 @@ namespace UnityEngine
 
 		public Transform Find(string n)
 		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				Transform next = null;
-				foreach (Transform c in t.children) if (c.gameObject.name == part) { next = c; break; }
-				if (next is null) return null;
-				t = next;
-			}
-			return t;
+			foreach (Transform c in children) if (c.gameObject.name == n) return c;
+			return null;
 		}
 
 		public Transform FindChild(string n) => Find(n);
