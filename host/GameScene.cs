@@ -75,7 +75,6 @@ public static partial class Scenes
 		CongratulateLabel cl = congratulate.AddComponent<CongratulateLabel>();
 		cl._StarColor = Color.yellow;
 		cl._StartsInBar = barStars;
-		cl._Starts = new TweenScale[3];
 		for (int i = 0; i < 3; i++) cl._Starts[i] = Scale(Obj("Star" + i, congratulate, -150 + 150 * i, -120), Vector3.zero, Vector3.one, 0.3f);
 		gm._StarsSprites = Position(Obj("StarsSprites", end, 0, 250), new Vector3(0, 250, 0), new Vector3(0, 450, 0), 0.3f);
 		gm._WaveBeatenLabel = Alpha(Label("WaveBeatenLabel", end, "", 0, 700).gameObject, 0, 1, 0.3f);
@@ -136,7 +135,6 @@ public static partial class Scenes
 	{
 		int[] unlockWave = { 1, 2, 3, 4, 5, 5, 6, 7 };
 		PowerUpManager manager = Obj("PowerUpManager").AddComponent<PowerUpManager>();
-		manager._NonStaticPowerUps = new PowerUp[8];
 		for (int i = 0; i < 8; i++)
 		{
 			PowerUpType type = (PowerUpType)i;
@@ -156,7 +154,7 @@ public static partial class Scenes
 	}
 
 	// A ball as the game spawns it: tag Ball, layer Ball, scale 0.2, BallMovement and a trail of circles.
-	static GameObject BallBase(GameObject go, GameObject hitParticles)
+	static GameObject BallBase(GameObject go, GameObject hitParticles, GameObject trailElement)
 	{
 		go.tag = "Ball";
 		go.layer = 8;
@@ -165,10 +163,6 @@ public static partial class Scenes
 		go.AddComponent<SpriteRenderer>().sprite = new Sprite("Ball");
 		BallMovement ball = go.AddComponent<BallMovement>();
 		ball._HitParticles = hitParticles;
-		GameObject trailElement = Engine.NewPrefab("TrailElement");
-		trailElement.AddComponent<SpriteRenderer>();
-		trailElement.AddComponent<TrailElement>();
-		Scaled(trailElement, 0.2f);
 		CirclesTrail trail = Obj("Trail", go).AddComponent<CirclesTrail>();
 		trail._TrailElement = trailElement;
 		trail._DistanceBetweenElements = 0.3f;
@@ -179,7 +173,10 @@ public static partial class Scenes
 	static void Ball()
 	{
 		GameObject hit = EffectPrefab("HitParticles");
-		GameObject go = BallBase(Obj("Ball", null, 0, 5.7f), hit);
+		GameObject trailElement = Scaled(Engine.NewPrefab("TrailElement"), 0.2f);
+		trailElement.AddComponent<SpriteRenderer>();
+		trailElement.AddComponent<TrailElement>();
+		GameObject go = BallBase(Obj("Ball", null, 0, 5.7f), hit, trailElement);
 		BallMovement ball = go.GetComponent<BallMovement>();
 		ball._PowerGainEffect = EffectPrefab("PowerGainEffect");
 		ball._PowerLossEffect = EffectPrefab("PowerLossEffect");
@@ -191,7 +188,7 @@ public static partial class Scenes
 		explosive._Radius = 1.5f;
 
 		ExtraBallPowerUp extra = go.AddComponent<ExtraBallPowerUp>();
-		extra._ExtraBall = Scaled(BallBase(Engine.NewPrefab("ExtraBall"), hit), 0.2f);
+		extra._ExtraBall = Scaled(BallBase(Engine.NewPrefab("ExtraBall"), hit, trailElement), 0.2f);
 		extra._NumberOfExtraBalls = 2;
 
 		GoThroughPowerUp goThrough = go.AddComponent<GoThroughPowerUp>();

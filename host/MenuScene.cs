@@ -39,7 +39,6 @@ public static partial class Scenes
 		worldPanel.levelPanelPrefab = LevelPanelPrefab();
 		worldPanel.distanceBetweenButtons = new Vector2(300, 260);
 		worldPanel.offsetPosition = new Vector2(0.5f, 0);
-		worldPanel.levelpanels = new LevelPanel[0];
 		GameObject packExit = Button("ExitButton", worldPanelObject, null, null, -400, 800).gameObject;
 		PlayTween(packExit, container, Direction.Reverse, EnableCondition.DoNothing, DisableCondition.DisableAfterReverse);
 		Label("PackTitle", worldPanelObject, "SELECT A WORLD", 0, 700);
@@ -164,7 +163,6 @@ public static partial class Scenes
 		panel.levelButtonPrefab = LevelButtonPrefab();
 		panel.distanceBetweenButtons = new Vector2(150, 150);
 		panel.offsetPosition = new Vector2(1.5f, 0);
-		panel.exitButtons = new GameObject[2];
 		for (int i = 0; i < 2; i++)
 		{
 			GameObject exit = Button("ExitButton", p, null, null, i == 0 ? -400 : 0, i == 0 ? 800 : -700).gameObject;
@@ -180,7 +178,6 @@ public static partial class Scenes
 		p.AddComponent<UISprite>();
 		LevelButton b = p.AddComponent<LevelButton>();
 		b._MyButton = p.AddComponent<UIButton>();
-		b._Stars = new UISprite[3];
 		for (int i = 0; i < 3; i++) b._Stars[i] = Obj("Star" + i, p, -40 + 40 * i, -50).AddComponent<UISprite>();
 		b._Lock = Obj("Lock", p).AddComponent<UISprite>();
 		b._MyNumlabel = Label("Number", p, "");

@@ -37,7 +37,6 @@ public static partial class Scenes
 		for (int i = 0; i < 3; i++)
 		{
 			traps[i] = Obstacle(trapNames[i], new Color(1f, 0.8f, 0.2f), breakable: false);
-			traps[i].AddComponent<ScoreBehaviour>()._MySpriteRenderer = traps[i].transform.Find("Sprite").GetComponent<SpriteRenderer>();
 			traps[i].tag = "Trap";
 			traps[i].GetComponent<CircleCollider2D>().isTrigger = true;
 			traps[i].AddComponent<TrapperBehaviour>()._Type = (trapType)i;
@@ -118,7 +117,6 @@ public static partial class Scenes
 		SpriteRenderer shield = SpriteChild(p, "Shield", new Color(0.5f, 0.7f, 1f, 0.5f));
 		shield.transform.localScale = new Vector3(2.6f, 2.6f, 1);
 		protect._SpritesToAnimate = new SpriteRenderer[] { shield };
-		protect._ScriptsToActivate = new MonoBehaviour[0];
 		protect._UnprotectedEyesSprite = new Sprite("UnprotectedEyes");
 		return p;
 	}

@@ -428,9 +428,10 @@ public class GameManager : MonoBehaviour {
 
     void EnterGameOverResults() {
         BallMovement.mainBall.enabled = false;
+        // The paddles come back first: the ball's power-up reset reads their sprites.
+        RespawnPaddles();
         RespawnBall();
         ClearStage();
-        RespawnPaddles();
         _WaveScoreCounter = 0;
     }
 

@@ -17,11 +17,6 @@ public class PaddleMovement : MonoBehaviour {
 	}
 
 	public void Reposition(float seconds){
-		if(seconds <= 0f){
-			transform.position = _StartPosition;
-			_RepositionCounter = 0f;
-			return;
-		}
 		_RepositionFrom = transform.position;
 		_RepositionTime = seconds;
 		_RepositionCounter = seconds;

@@ -11,11 +11,9 @@ public class WaveManager : MonoBehaviour {
 	public bool _Ended;
 	public List<GameObject> _CurrentObstacles = new List<GameObject>();
 
-	private bool _Launched;
 	private int _EndlessWave;	// endless waves reached since LaunchWave, not wrapped
 	// Members of chained circles, grouped by the MoveInfo their circle shares
 	private Dictionary<GameObject, MoveInfo> _Chains = new Dictionary<GameObject, MoveInfo>();
-	private bool _DestroyingChain;
 
 	void Awake(){
 		_Reference = this;
@@ -26,7 +24,6 @@ public class WaveManager : MonoBehaviour {
 		_CurrentObstacles.Clear();
 		_Chains.Clear();
 		_EndlessWave = 0;
-		_Launched = true;
 		if(!_Endless){
 			SpawnWave(LevelReader._Reference._Worlds[DataManager._StartingWorld].waves[GameManager._CurrentWave]);
 		}else{
@@ -39,8 +36,7 @@ public class WaveManager : MonoBehaviour {
 
 		// The rest of a chained circle goes with it
 		MoveInfo chain;
-		if(!_DestroyingChain && _Chains.TryGetValue(obstacle, out chain)){
-			_DestroyingChain = true;
+		if(_Chains.TryGetValue(obstacle, out chain)){
 			List<GameObject> members = new List<GameObject>();
 			foreach(KeyValuePair<GameObject, MoveInfo> member in _Chains){
 				if(member.Value == chain){
@@ -54,13 +50,12 @@ public class WaveManager : MonoBehaviour {
 					Destroy(member);
 				}
 			}
-			_DestroyingChain = false;
 		}
 	}
 
 	// Decided here and not in OnObstacleDeath: a dying mother adds its children in the same frame
 	void Update(){
-		if(!_Launched || _Ended || GameManager._GameState != GameState.IN_WAVE){
+		if(_Ended || GameManager._GameState != GameState.IN_WAVE){
 			return;
 		}
 		for(int i = _CurrentObstacles.Count - 1; i >= 0; i--){
