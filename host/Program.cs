@@ -1,10 +1,7 @@
 // The start: loads the menu and plays the engine's part, driven by commands read one a line.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -25,45 +22,16 @@ public static class Program
 		}
 	}
 
-	// A fresh launch: the game's static state as at process start, the engine reset, the menu loaded.
+	// A launch: the engine reset, the menu loaded.
 	public static void Start()
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-		ResetGameStatics();
 		Engine.Reset();
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Scenes.Register();
 		Application.LoadLevel("main_menu");
 		for (int i = 0; i < 3; i++) Engine.Step();
-	}
-
-	// The game's static fields as a new process has them: captured at the first start, put back at each.
-	static Dictionary<FieldInfo, object> initialStatics;
-
-	static void ResetGameStatics()
-	{
-		if (initialStatics == null)
-		{
-			initialStatics = new Dictionary<FieldInfo, object>();
-			foreach (Type t in typeof(GameManager).Assembly.GetTypes())
-			{
-				if (t.ContainsGenericParameters || t.Name.StartsWith("<")) continue;
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = Copy(f.GetValue(null));
-				}
-			}
-		}
-		foreach (KeyValuePair<FieldInfo, object> field in initialStatics) field.Key.SetValue(null, Copy(field.Value));
-	}
-
-	// Arrays and collections are copied so the game never changes the captured ones.
-	static object Copy(object value)
-	{
-		if (value is Array array) return array.Clone();
-		if (value is ICollection && !(value is string)) return Activator.CreateInstance(value.GetType(), value);
-		return value;
 	}
 
 	public static void Execute(string line)

@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,11 +23,40 @@ public abstract class GameTest : IDisposable
 		Launch();
 	}
 
-	// A new launch of the program over the same save.
+	// A new launch of the program over the same save, the game's static state as at process start.
 	protected void Launch()
 	{
+		ResetGameStatics();
 		UnityEngine.Random.seed = 7;
 		Program.Start();
+	}
+
+	// The game's static fields as a new process has them: captured at the first launch, put back at each.
+	static Dictionary<FieldInfo, object> initialStatics;
+
+	static void ResetGameStatics()
+	{
+		if (initialStatics == null)
+		{
+			initialStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters || t.Name.StartsWith("<")) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = Copy(f.GetValue(null));
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> field in initialStatics) field.Key.SetValue(null, Copy(field.Value));
+	}
+
+	// Arrays and collections are copied so the game never changes the captured ones.
+	static object Copy(object value)
+	{
+		if (value is Array array) return array.Clone();
+		if (value is ICollection && !(value is string)) return Activator.CreateInstance(value.GetType(), value);
+		return value;
 	}
 
 	protected static void Run(params string[] commands)
@@ -35,7 +66,8 @@ public abstract class GameTest : IDisposable
 
 	protected static DataManager Data => DataManager._Reference;
 	protected static GameObject Find(string name) => Engine.LiveObjects.FirstOrDefault(go => go.name == name);
-	protected static T Live<T>() where T : Component => Engine.LiveObjects.Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
+	protected static List<T> All<T>() where T : Component => Engine.LiveObjects.Select(go => go.GetComponent<T>()).Where(c => c != null).ToList();
+	protected static T Live<T>() where T : Component => All<T>().FirstOrDefault();
 
 	// Menu -> world -> level, then waits out the transition into the game scene.
 	protected static void OpenLevel(int world, int level)
@@ -50,9 +82,27 @@ public abstract class GameTest : IDisposable
 		Run("wait 3.2", "tap 0 0", "press 0 0", "wait 0.1", "release");
 	}
 
+	// Every obstacle the wave counts takes a deadly hit through its own damage handler, then the game runs a moment.
+	protected static void ClearWave()
+	{
+		foreach (GameObject o in WaveManager._Reference._CurrentObstacles.ToList()) o.SendMessage("ReceiveDamage", 1000f);
+		Run("wait 0.05");
+	}
+
+	// A level started from the menu with the tutorial already seen.
+	protected static void Play(int world, int level, bool launch = true)
+	{
+		Data.tutorialShown = true;
+		OpenLevel(world, level);
+		Assert.Equal((world, level), (DataManager._StartingWorld, GameManager._CurrentWave));
+		if (launch) LaunchBall();
+	}
+
+	// Removes the save folder, then checks that the game logged no exception during the test.
 	public void Dispose()
 	{
 		Debug.LogHook = null;
 		try { Directory.Delete(SaveDir, true); } catch (IOException) { }
+		Assert.DoesNotContain(Log, l => l.Contains("Exception"));
 	}
 }

@@ -8,7 +8,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-	static List<T> All<T>() where T : Component => Engine.LiveObjects.Select(go => go.GetComponent<T>()).Where(c => c != null).ToList();
 	static GameObject Child(Component c, string name) => c.transform.FindChild(name).gameObject;
 
 	// What the program prints (the phone's browser, the services) while the action runs.
@@ -28,16 +27,6 @@ public class MenuTests : GameTest
 		foreach (var l in levels) Data.levelsInfo[l.world][l.level] = new LevelInfo { state = l.state };
 		Data.SaveData();
 		Launch();
-	}
-
-	// Every obstacle takes a deadly hit until the wave has none left, then the game runs on.
-	static void ClearWave()
-	{
-		for (int i = 0; i < 5; i++)
-		{
-			foreach (ObstacleBehaviour o in All<ObstacleBehaviour>()) o.SendMessage("ReceiveDamage", 1000f);
-			Run("wait 0.1");
-		}
 	}
 
 	[Fact]
@@ -183,10 +172,8 @@ public class MenuTests : GameTest
 	[Fact]
 	public void ReturningFromTheGameOpensLevelOrPackSelect()
 	{
-		Data.tutorialShown = true;
 		Relaunch((1, 0, levelState.Unblocked), (1, 2, levelState.Unblocked), (1, 3, levelState.Unblocked));
-		OpenLevel(1, 0);
-		LaunchBall();
+		Play(1, 0);
 		GameManager._Reference._WaveTimeCurrent = 0.01f;
 		Run("wait 1.5", "send MenuButton OnClick", "wait 1.5");
 		AssertLevelSelect(1);

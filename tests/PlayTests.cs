@@ -8,13 +8,6 @@ public class PlayTests : GameTest
 	static GameState State => GameManager._GameState;
 	static BallMovement Ball => BallMovement.mainBall;
 
-	// Breaks every obstacle left in the wave through its own damage handler.
-	static void KillObstacles()
-	{
-		foreach (GameObject o in WaveManager._Reference._CurrentObstacles.ToList()) o.SendMessage("ReceiveDamage", 1000f);
-		Run("wait 0.05");
-	}
-
 	// Clicks a results button (skipping the meter and each notice) until the game leaves the results.
 	static void LeaveResults(string button)
 	{
@@ -31,8 +24,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void WaveStartsThenTapsMovePaddlesAndLaunchAndTheBallBreaksObstacles()
 	{
-		Data.tutorialShown = true;
-		OpenLevel(0, 0);
+		Play(0, 0, launch: false);
 		Assert.Equal(GameState.WAVE_START, State);
 		Assert.Equal(2, WaveManager._Reference._CurrentObstacles.Count);
 		Assert.All(WaveManager._Reference._CurrentObstacles, o => Assert.Same(WaveManager._Reference.transform, o.transform.parent));
@@ -67,11 +59,9 @@ public class PlayTests : GameTest
 	[Fact]
 	public void ClearedWaveShowsScoresSavesStarsNoticesUnlockAndNextLoads()
 	{
-		Data.tutorialShown = true;
-		OpenLevel(0, 0);
-		LaunchBall();
+		Play(0, 0);
 		Game._WaveTimeCurrent = 2f;
-		KillObstacles();
+		ClearWave();
 		Assert.Equal(GameState.WAVE_END, State);
 		Assert.Equal(0.3f, Time.timeScale);
 		float waveScore = ScoreManager._Reference._CurrentWaveScore, timeLeft = Game._WaveTimeCurrent;
@@ -103,20 +93,18 @@ public class PlayTests : GameTest
 	[Fact]
 	public void RestartReplaysTheLevelAndTheResultsMenuButtonLeaves()
 	{
-		Data.tutorialShown = true;
 		Data.levelsInfo[0][0] = new LevelInfo { state = levelState.ThreeStars, score = 1000 };
 		Data.SaveData();
-		OpenLevel(0, 0);
-		LaunchBall();
+		Play(0, 0);
 		Game._WaveTimeCurrent = 0.5f;
-		KillObstacles();
+		ClearWave();
 		Run("wait 1.5");
 		LeaveResults("RestartButton");
 		Assert.Equal(0, GameManager._CurrentWave);
 		Assert.Equal(GameState.WAVE_START, State);
 
 		LaunchBall();
-		KillObstacles();
+		ClearWave();
 		Run("wait 1.5");
 		LeaveResults("ResultsMenuButton");
 		float best = Data.levelsInfo[0][0].score;
@@ -130,9 +118,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void TimeOutEndsTheWaveAndAVideoReloadsWithMoreTime()
 	{
-		Data.tutorialShown = true;
-		OpenLevel(0, 0);
-		LaunchBall();
+		Play(0, 0);
 		TimeOut();
 		Assert.Equal(GameState.GAME_OVER, State);
 		Assert.Equal(0.3f, Time.timeScale);
@@ -165,9 +151,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void PauseButtonBackKeyAndLostFocusStopTimeAndContinueResumes()
 	{
-		Data.tutorialShown = true;
-		OpenLevel(0, 0);
-		LaunchBall();
+		Play(0, 0);
 		Run("send PauseButton OnClick", "wait 0.1");
 		Assert.Equal(GameState.PAUSE, State);
 		Assert.Equal(0f, Time.timeScale);
@@ -195,10 +179,9 @@ public class PlayTests : GameTest
 	[Fact]
 	public void UnlockedPowerUpSpawnsFreeAndItsPickUpRunsForItsTime()
 	{
-		Data.tutorialShown = true;
 		Data.levelsInfo[0][1] = new LevelInfo { state = levelState.Unblocked };
 		Data.SaveData();
-		OpenLevel(0, 0);
+		Play(0, 0, launch: false);
 		Assert.Equal(0, PowerUpManager._Reference.transform.childCount);
 		LaunchBall();
 		Assert.Equal(1, PowerUpManager._Reference.transform.childCount);
@@ -222,9 +205,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void EachPowerUpEffectRunsOnPickUpAndIsUndoneWhenItsTimeIsOver()
 	{
-		Data.tutorialShown = true;
-		OpenLevel(0, 0);
-		LaunchBall();
+		Play(0, 0);
 		foreach (PowerUp p in PowerUpManager._PowerUps) Object.Instantiate(p.PowerUpPrefab, Ball.transform.position, Quaternion.identity);
 		Run("wait 0.05");
 		int ball = LayerMask.NameToLayer("Ball"), goThrough = LayerMask.NameToLayer("GoThroughObstacle");
@@ -259,7 +240,7 @@ public class PlayTests : GameTest
 		Assert.Equal("Endless", Application.loadedLevelName);
 		LaunchBall();
 		float left = Game._WaveTimeCurrent;
-		KillObstacles();
+		ClearWave();
 		Assert.Equal(GameState.IN_WAVE, State);
 		Assert.NotEmpty(WaveManager._Reference._CurrentObstacles);
 		Assert.InRange(Game._WaveTimeCurrent, left + LevelReader._Reference._EndlessWaves[1].time - 0.2f, left + LevelReader._Reference._EndlessWaves[1].time);

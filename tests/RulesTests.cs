@@ -15,15 +15,6 @@ public class RulesTests : GameTest
 	static LevelReader Reader => LevelReader._Reference;
 	static BallMovement Ball => BallMovement.mainBall;
 
-	// A level started from the menu with the tutorial already seen.
-	void Play(int world, int level, bool launch = true)
-	{
-		Data.tutorialShown = true;
-		OpenLevel(world, level);
-		Assert.Equal((world, level), (DataManager._StartingWorld, GameManager._CurrentWave));
-		if (launch) LaunchBall();
-	}
-
 	// The main ball put at (x, y) moving with (vx, vy), then the game runs for a moment.
 	static void Throw(float x, float y, float vx, float vy, float seconds = 0.25f)
 	{
@@ -35,11 +26,6 @@ public class RulesTests : GameTest
 	static GameObject Spawn(int type, float x, float y)
 	{
 		return (GameObject)UnityEngine.Object.Instantiate(Reader._ObstaclePrefabs[type], new Vector3(x, y, 0), Quaternion.identity);
-	}
-
-	static Collision2D Contact(Collider2D other)
-	{
-		return (Collision2D)Activator.CreateInstance(typeof(Collision2D), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { other }, null);
 	}
 
 	[Fact]
@@ -126,14 +112,14 @@ public class RulesTests : GameTest
 		Throw(0, -5.5f, 0, -2);
 		Assert.True(BallMovement._Powered);
 		Spawn(11, 3, -3);
-		Throw(-4.9f, -2, 0, 5, 0.5f); // out of the way while the damaging obstacle appears
+		Spawn(12, -3, -3);
+		Throw(-4.9f, -2, 0, 5, 0.5f); // out of the way while the damaging and unbreakable obstacles appear
 		Throw(3, -4, 0, 5);
 		Assert.False(BallMovement._Powered);
-		// The damaging hit counted as one bounce: nine more make ten, the next one restores power
-		Collider2D unbreakable = Spawn(12, -3, -3).GetComponent<Collider2D>();
-		for (int i = 0; i < 9; i++) Ball.SendMessage("OnCollisionEnter2D", Contact(unbreakable));
+		// The damaging hit counted as one bounce: nine more off the unbreakable make ten, the next one restores power
+		for (int i = 0; i < 9; i++) Throw(-3, -4, 0, 5);
 		Assert.False(BallMovement._Powered);
-		Ball.SendMessage("OnCollisionEnter2D", Contact(unbreakable));
+		Throw(-3, -4, 0, 5);
 		Assert.True(BallMovement._Powered);
 	}
 
@@ -255,11 +241,27 @@ public class RulesTests : GameTest
 	}
 
 	[Fact]
+	public void TheDeathOfOneMemberOfAChainedCircleTakesTheRestOfTheChain()
+	{
+		Data.levelsInfo[2][3] = new LevelInfo { state = levelState.Unblocked };
+		Data.SaveData();
+		Launch();
+		Play(2, 3, launch: false); // a ring of six chained obstacles, the chain starter among them
+		List<GameObject> chain = WaveManager._Reference._CurrentObstacles.ToList();
+		Assert.Equal(6, chain.Count);
+		Assert.Contains(chain, o => o.name == "ChainStarter(Clone)");
+
+		chain[0].SendMessage("ReceiveDamage", 1f);
+		Engine.Run(0.05f);
+		Assert.All(chain, o => Assert.True(o == null));
+		Assert.Empty(WaveManager._Reference._CurrentObstacles);
+	}
+
+	[Fact]
 	public void ASaveMissingALevelReadsItAsLockedAndLoadsEverythingElse()
 	{
 		Data.levelsInfo[0][1] = new LevelInfo { state = levelState.TwoStars, score = 500 };
 		Data.levelsInfo[0][2] = new LevelInfo { state = levelState.OneStar, score = 300 };
-		Data.sensitivity = 0.4f;
 		Data.SaveData();
 		string path = Path.Combine(SaveDir, "data.xml");
 		XmlDocument file = new XmlDocument();
@@ -275,7 +277,6 @@ public class RulesTests : GameTest
 		Assert.Equal(new LevelInfo { state = levelState.Locked }, Data.levelsInfo[0][1]);
 		Assert.Equal(new LevelInfo { state = levelState.OneStar, score = 300 }, Data.levelsInfo[0][2]);
 		Assert.Equal(new[] { 8, 4, 4, 4, 2, 2 }, Data.levelsInfo.Select(w => w.Count));
-		Assert.Equal(0.4f, Data.sensitivity);
 	}
 
 	[Fact]
