@@ -99,7 +99,7 @@ public class PowerUpManager : MonoBehaviour
 		for(int i = 0; i < _PowerUps.Length; i++)
 		{
 			// A power-up unlocks once the Easy level at its waveUnblocked index exists and is not
-			// Blocked.
+			// Locked.
 			if(DataManager._Reference.levelsInfo[(int)Difficulty.Easy].Count > _PowerUps[i].waveUnblocked)
 			{
 				if(DataManager._Reference.levelsInfo[(int)Difficulty.Easy][_PowerUps[i].waveUnblocked].state != levelState.Locked)
