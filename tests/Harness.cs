@@ -76,7 +76,7 @@ public abstract class GameTest : IDisposable
 			"send LevelButton(Clone)#" + level + " OnClick", "wait 1.5");
 	}
 
-	// From a loaded level with the tutorial done: counts the start down and launches the ball upward.
+	// From a loaded level with the tutorial done: counts the start down and launches the ball toward the middle.
 	protected static void LaunchBall()
 	{
 		Run("wait 3.2", "tap 0 0", "press 0 0", "wait 0.1", "release");
