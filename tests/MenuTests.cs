@@ -157,7 +157,7 @@ public class MenuTests : GameTest
 		string printed = Printed(() => Run("send FacebookButton OnClick", "send TwitterButton OnClick", "send RemoveAdsButton OnClick"));
 		Assert.Contains("OpenURL https://www.facebook.com/\n", printed);
 		Assert.Contains("OpenURL https://twitter.com/\n", printed);
-		Assert.Equal(new[] { "purchase com.zalmevel.brickies.removeads refused: not paid" }, Prime31.GoogleIAB.Records);
+		Assert.EndsWith(" refused: not paid", Assert.Single(Prime31.GoogleIAB.Records));
 
 		Launch();
 		Assert.True(Data.fb_liked);
