@@ -158,8 +158,45 @@ public class UILabel : UIWidget { public string text = ""; }
 public class UISprite : UIWidget { public float fillAmount = 1f; }
 public class UI2DSprite : UIWidget { public Sprite sprite2D; }
 public class UIPanel : MonoBehaviour { public float alpha = 1f; }
-public class UISlider : MonoBehaviour { public float value; }
-public class UIToggle : MonoBehaviour { public bool value; }
+// A slider from 0 to 1: onChange runs when its value changes; Set is how the host's send moves it.
+public class UISlider : MonoBehaviour
+{
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	float current;
+
+	public float value
+	{
+		get { return current; }
+		set { value = Mathf.Clamp01(value); if (current == value) return; current = value; EventDelegate.Execute(onChange); }
+	}
+
+	public void Set(float to) { value = to; }
+}
+
+// A check box: onChange runs when its value changes; a click flips it, but one of a group (group > 0)
+// only turns on, and turns the others of its group off.
+public class UIToggle : MonoBehaviour
+{
+	public int group;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	bool current;
+
+	public bool value
+	{
+		get { return current; }
+		set
+		{
+			if (current == value) return;
+			current = value;
+			if (value && group != 0)
+				foreach (UIToggle other in FindObjectsOfType(typeof(UIToggle)))
+					if (other != this && other.group == group) other.value = false;
+			EventDelegate.Execute(onChange);
+		}
+	}
+
+	public void OnClick() { if (enabled) value = group == 0 ? !value : true; }
+}
 
 public class UIButton : MonoBehaviour
 {

@@ -118,8 +118,9 @@ public class MenuTests : GameTest
 	[Fact]
 	public void SettingsAreAppliedSavedAndShownAndSignInSwaps()
 	{
-		Run("send SettingsButton OnClick", "wait 0.5", "send SettingsPanel ToggleMusic false", "send SettingsPanel ToggleSfx false",
-			"send SettingsPanel ToggleControls false", "send SettingsPanel ChangeSensitivity 0.5");
+		Run("send SettingsButton OnClick", "wait 0.5", "send MusicToggle OnClick", "send SfxToggle OnClick",
+			"send AccelerometerToggle OnClick", "send SensitivitySlider Set 0.5");
+		Assert.False(Find("TouchToggle").GetComponent<UIToggle>().value);
 		Assert.Equal(0f, SoundManager._Reference._Music[(int)Music.MenuMusic].volume);
 		Launch();
 		Assert.False(Data.music);
