@@ -1,5 +1,6 @@
 // The start: loads the menu and plays the engine's part, driven by commands read one a line.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -133,7 +134,9 @@ public static class Program
 		Engine.Step();
 	}
 
-	// The screen in words: the scene, the game's state when a game scene is loaded, every active label.
+	// The screen in words: the scene, the game's state when a game scene is loaded, every active label, then one
+	// line for each thing a player acts on or reads: the play field with places, controls (named as send takes
+	// them), fills, stars, the tutorial.
 	public static string Show()
 	{
 		StringBuilder s = new StringBuilder();
@@ -152,6 +155,51 @@ public static class Program
 				s.AppendLine(go.name + ": " + label.text.Replace("\n", " "));
 			}
 		}
+		Dictionary<string, int> seen = new Dictionary<string, int>();
+		foreach (GameObject go in Engine.LiveObjects)
+		{
+			if (!go.activeInHierarchy) continue;
+			int k;
+			seen.TryGetValue(go.name, out k);
+			seen[go.name] = k + 1;
+			string name = k > 0 ? go.name + "#" + k : go.name;
+			UIButton button = go.GetComponent<UIButton>();
+			LevelButton level = go.GetComponent<LevelButton>();
+			if (button != null)
+				s.AppendLine("button " + name + (button.isEnabled ? "" : " locked") + (level != null && button.isEnabled ? "  stars: " + Array.FindAll(level._Stars, star => star.gameObject.activeSelf && star.color == Color.yellow).Length : ""));
+			UIToggle toggle = go.GetComponent<UIToggle>();
+			if (toggle != null) s.AppendLine("toggle " + name + ": " + (toggle.value ? "on" : "off"));
+			UISlider slider = go.GetComponent<UISlider>();
+			if (slider != null) s.AppendLine(string.Format(CultureInfo.InvariantCulture, "slider {0}: {1:0.##}", name, slider.value));
+			UISprite sprite = go.GetComponent<UISprite>();
+			if (sprite != null && sprite.fillAmount < 1) s.AppendLine(string.Format(CultureInfo.InvariantCulture, "fill {0}: {1:0.##}", name, sprite.fillAmount));
+			CongratulateLabel results = go.GetComponent<CongratulateLabel>();
+			if (results != null) s.AppendLine("stars: " + Array.FindAll(results._Starts, star => star.gameObject.activeSelf).Length);
+			BallMovement ball = go.GetComponent<BallMovement>();
+			if (ball != null) s.AppendLine("ball " + name + " at " + Place(go.transform.position) + " velocity " + Place(ball.rigidbody2D.velocity) + (BallMovement._Powered ? " powered" : " unpowered"));
+			if (go.GetComponent<PaddleMovement>() != null) s.AppendLine("paddle " + name + " at " + Place(go.transform.position));
+			PowerUpPickup pickup = go.GetComponent<PowerUpPickup>();
+			if (pickup != null) s.AppendLine("pick-up " + pickup.type + " at " + Place(go.transform.position));
+			Animation tutorial = go.GetComponent<Tutorial>() != null ? go.GetComponent<Animation>() : null;
+			if (tutorial != null)
+				foreach (AnimationState clip in tutorial)
+					if (clip.enabled) s.AppendLine("tutorial: " + clip.name);
+		}
+		if (WaveManager._Reference != null)
+		{
+			foreach (GameObject obstacle in WaveManager._Reference._CurrentObstacles)
+			{
+				ObstacleBehaviour behaviour = obstacle != null ? obstacle.GetComponent<ObstacleBehaviour>() : null;
+				if (obstacle != null) s.AppendLine("obstacle " + obstacle.name + " at " + Place(obstacle.transform.position) + (behaviour != null ? "  hit points: " + behaviour._CurrentHitPoints : ""));
+			}
+			for (int i = 0; i < PowerUpManager._PowerUps.Length; i++)
+			{
+				if (PowerUpManager._PowerUps[i] != null && PowerUpManager._PowerUps[i].active)
+					s.AppendLine(string.Format(CultureInfo.InvariantCulture, "power-up {0}: {1:0.0} s left", (PowerUpType)i, PowerUpManager._PowerUps[i].remainingTimeEffect));
+			}
+		}
 		return s.ToString();
 	}
+
+	static string Place(Vector3 p) { return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", p.x, p.y); }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity renderers, particles, text, sound and animation: nothing drawn or heard, state kept.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -103,9 +104,11 @@ namespace UnityEngine
 	}
 
 	// Named clips with a length; the host defines them with AddClip.
-	public class Animation : Behaviour
+	public class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> states = new List<AnimationState>();
+
+		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 
 		public void AddClip(string name, float length, WrapMode wrapMode = WrapMode.Default)
 		{
