@@ -189,8 +189,9 @@ public static class Program
 		{
 			foreach (GameObject obstacle in WaveManager._Reference._CurrentObstacles)
 			{
-				ObstacleBehaviour behaviour = obstacle != null ? obstacle.GetComponent<ObstacleBehaviour>() : null;
-				if (obstacle != null) s.AppendLine("obstacle " + obstacle.name + " at " + Place(obstacle.transform.position) + (behaviour != null ? "  hit points: " + behaviour._CurrentHitPoints : ""));
+				if (obstacle == null) continue;
+				ObstacleBehaviour behaviour = obstacle.GetComponent<ObstacleBehaviour>();
+				s.AppendLine("obstacle " + obstacle.name + " at " + Place(obstacle.transform.position) + (behaviour != null ? "  hit points: " + behaviour._CurrentHitPoints : ""));
 			}
 			for (int i = 0; i < PowerUpManager._PowerUps.Length; i++)
 			{
