@@ -90,6 +90,7 @@ public class DataManager : MonoBehaviour {
 			_Reference = this;
 		else{
 			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(gameObject);
 	
@@ -300,21 +301,28 @@ public class DataManager : MonoBehaviour {
 				}
 			}
 		}
-		data[0].TryGetValue("music",out s);
+		if(!data[0].TryGetValue("music",out s))
+			s = true.ToString();
 		music = bool.Parse(s);
-		data[0].TryGetValue("sfx",out s);
+		if(!data[0].TryGetValue("sfx",out s))
+			s = true.ToString();
 		sfx = bool.Parse(s);
-		data[0].TryGetValue("control_mode_touch",out s);
+		if(!data[0].TryGetValue("control_mode_touch",out s))
+			s = true.ToString();
 		controlModeTouch = bool.Parse(s);
-		data[0].TryGetValue("sensitivity",out s);
+		if(!data[0].TryGetValue("sensitivity",out s))
+			s = 1.ToString();
 		sensitivity = float.Parse(s);
-		data[0].TryGetValue("tutorial_shown",out s);
+		if(!data[0].TryGetValue("tutorial_shown",out s))
+			s = false.ToString();
 		tutorialShown = bool.Parse(s);
 		data[0].TryGetValue("no_ads",out s);
 		noAdsBought = bool.Parse(s);
-		data[0].TryGetValue("fb_liked",out s);
+		if(!data[0].TryGetValue("fb_liked",out s))
+			s = false.ToString();
 		fb_liked = bool.Parse(s);
-		data[0].TryGetValue("tw_follow",out s);
+		if(!data[0].TryGetValue("tw_follow",out s))
+			s = false.ToString();
 		tw_follow = bool.Parse(s);
 	
 	}
@@ -530,7 +538,9 @@ public class DataManager : MonoBehaviour {
 			if(achievements[i].unlocked){
 				achievementType type = (achievementType)((Enum.Parse(typeof(achievementType), i.ToString())));
 
-				NotifyAchievement(type,100);
+				// NotifyAchievement skips unlocked ones, so they are reported here.
+				if(Social.localUser.authenticated)
+					PlayGamesPlatform.Instance.ReportProgress(achievementTranslate[type], 100, null);
 			}
 		}
 	
