@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
 using System.Xml;
 using UnityEngine;
 
@@ -210,6 +212,9 @@ public class LevelReader : MonoBehaviour {
 	/// </summary>
 	void FillWorld(List<Wave> waveList, XmlNodeList _XMLNodes)
 	{
+		// The level files write numbers with a decimal point whatever the device's language.
+		CultureInfo deviceCulture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		foreach(XmlNode xmlWave in _XMLNodes)
 		{
 			Wave wave = new Wave();
@@ -227,9 +232,7 @@ public class LevelReader : MonoBehaviour {
 					{
 						if(xmlAttriute.Name == "pos")
 						{
-							// Two-value fields are written "x,y", for example "1.5,-2". The parse
-							// uses the current culture, so a locale with a decimal comma splits or
-							// reads them wrongly.
+							// Two-value fields are written "x,y", for example "1.5,-2".
 							obstacle.position = new Vector2(float.Parse(xmlAttriute.InnerText.Split(',')[0]),
 															float.Parse(xmlAttriute.InnerText.Split(',')[1]));
 						}
@@ -653,6 +656,7 @@ public class LevelReader : MonoBehaviour {
 			}
 			waveList.Add(wave);
 		}
+		Thread.CurrentThread.CurrentCulture = deviceCulture;
 	}
 	
 	/// <summary>
