@@ -22,6 +22,7 @@ public class ObstacleBehaviour : MonoBehaviour {
 	private Transform _MySpriteTransform;
 	private Vector3 _LastShake = Vector3.zero;
 	private bool _Cow;
+	private bool _Dead;
 
 	void Start(){
 		if(_MySpriteRenderer == null){
@@ -43,7 +44,7 @@ public class ObstacleBehaviour : MonoBehaviour {
 	}
 
 	public void ReceiveDamage(float damage){
-		if(enabled){
+		if(enabled && !_Dead){
 			// Damage equal to or above the remaining points kills, so 10 HP takes exactly 10
 			// damage to destroy.
 			if(_CurrentHitPoints > damage){
@@ -61,6 +62,8 @@ public class ObstacleBehaviour : MonoBehaviour {
 				}
 			}else{
 				SoundManager._Reference.Play(Sound.ObstacleDeath);
+				// Dead until the destroy takes effect, so a second hit in this frame can't die again.
+				_Dead = true;
 				// Broadcast before Destroy so sibling and child components (mother, score, shake,
 				// coward) still run while the object exists this frame.
 				BroadcastMessage("OnDeath");
