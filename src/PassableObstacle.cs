@@ -34,11 +34,12 @@ public class PassableObstacle : MonoBehaviour {
 
 	void OnTriggerEnter2D(Collider2D col){
 		if(col.tag == "Ball"){
-			float ballDir = Vector2.Angle(Vector2.up, col.rigidbody2D.velocity.normalized);
+			// The ball's heading counter-clockwise from up, as the z rotation is measured.
+			float ballDir = Mathf.Atan2(-col.rigidbody2D.velocity.x, col.rigidbody2D.velocity.y) * Mathf.Rad2Deg;
 			float orientation = transform.rotation.eulerAngles.z;
 			// Ball heading more than 90 degrees away from the obstacle's z rotation is blocked;
 			// otherwise it passes and the eyes shrink.
-			if(Mathf.Abs(ballDir - orientation) > 90){
+			if(Mathf.Abs(Mathf.DeltaAngle(ballDir, orientation)) > 90){
 				_HardCollider.enabled = true;
 			}else{
 				_HardCollider.enabled = false;

@@ -210,6 +210,9 @@ namespace UnityEngine
 		public static float Sin(float v) => (float)Math.Sin(v);
 		public static float Cos(float v) => (float)Math.Cos(v);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+		public static float Sqrt(float v) => (float)Math.Sqrt(v);
+		// The shortest turn from current to target in degrees, -180 to 180.
+		public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
 	}
 
 	public static class Random
