@@ -85,7 +85,9 @@ public class BallMovement : MonoBehaviour {
 	}
 	
 	void OnCollisionStay2D(Collision2D col) {
-		_CurrentlyTouching.Add (col.collider);
+		// Several physics steps in one frame report the same contact; it counts once a frame.
+		if(!_CurrentlyTouching.Contains(col.collider))
+			_CurrentlyTouching.Add (col.collider);
 	}
 	
 	// Update is called once per frame
@@ -114,6 +116,7 @@ public class BallMovement : MonoBehaviour {
 			if(_StayingColliders[i] == null || !_CurrentlyTouching.Contains(_StayingColliders[i])) {
 				_StayingTimes.RemoveAt(_StayingColliders.IndexOf(_StayingColliders[i]));
 				_StayingColliders.Remove(_StayingColliders[i]);
+				i--;
 			}
 		}
 		
@@ -163,7 +166,8 @@ public class BallMovement : MonoBehaviour {
 				}
 			} else { // STOMBE ON WALL THAT CAN NOT BE DESTROYED
 				// Any hit not handled above ends here, including obstacles hit while unpowered.
-				SoundManager._Reference.Play(Sound.UnbreakableObjectHit);
+				if(SoundManager._Reference != null)
+					SoundManager._Reference.Play(Sound.UnbreakableObjectHit);
 			}
 			
 			// INSTANTIATE HIT PARTICLES IF THEY ARE DIFFERENT
@@ -240,9 +244,7 @@ public class BallMovement : MonoBehaviour {
 	}
 	
 	public void Launch(Vector2 destination) {
-		// Not normalized: the speed scales with the distance to destination until CorrectSpeed
-		// rescales it.
-		rigidbody2D.velocity = (destination - (Vector2)transform.position) * GetPropperSpeed();
+		rigidbody2D.velocity = (destination - (Vector2)transform.position).normalized * GetPropperSpeed();
 	}
 	
 	public void Accelerate() {

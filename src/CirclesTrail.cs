@@ -17,8 +17,7 @@ public class CirclesTrail : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		_LastPosition = new Vector2(transform.position.x, transform.position.y);
-		// Compared against summed sqrMagnitude values, so the threshold is squared once here
-		// rather than taking a square root every step.
+		// Compared against the squared distance travelled, so the threshold is squared once here.
 		_SquareDistanceBetweenElements = _DistanceBetweenElements*_DistanceBetweenElements;
 	}
 	
@@ -48,9 +47,8 @@ public class CirclesTrail : MonoBehaviour {
 
 
 		
-		// Adds the squared length of each step. Many short steps therefore add up more slowly than
-		// one straight move of the same total length.
-		_SquareDistanceSinceLastElement+= (currPosition - _LastPosition).sqrMagnitude;
+		// Adds the length of each step to the distance travelled and keeps its square.
+		_SquareDistanceSinceLastElement = Mathf.Pow(Mathf.Sqrt(_SquareDistanceSinceLastElement) + (currPosition - _LastPosition).magnitude, 2);
 		_LastPosition = currPosition;
 
 	}

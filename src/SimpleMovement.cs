@@ -18,7 +18,7 @@ public class SimpleMovement : MonoBehaviour {
 		if(_Position.sqrMagnitude > _Distance.sqrMagnitude){
 			// An out-of-range starting offset is folded into range; the direction flips once per
 			// full span crossed.
-			_Sense = Mathf.Floor((_Position + _Distance).sqrMagnitude/(_Distance+_Distance).sqrMagnitude) % 2 == 0?1:-1;
+			_Sense = Mathf.Floor((_Position + _Distance).magnitude/(_Distance+_Distance).magnitude) % 2 == 0?1:-1;
 			
 			if(_Position.x != 0){
 				_Position.x = (_Position.x + _Distance.x)%(_Distance.x+_Distance.x)-_Distance.x;
@@ -39,7 +39,7 @@ public class SimpleMovement : MonoBehaviour {
 		if(!_Pendular){
 			posTransform = (_Distance.normalized * _Speed * _Sense * Time.fixedDeltaTime);
 		}else{
-			if(_Position.x != 0){
+			if(_Distance.x != 0){
 				posTransform.x = _Speed * Mathf.Cos(_Time);
 			}
 			// Pendular phase advances one degree per second in radians, so a full swing takes 360

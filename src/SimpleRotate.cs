@@ -20,9 +20,7 @@ public class SimpleRotate : MonoBehaviour {
 		if(transform.position == _Pivot){
 			_CenterPivot = true;
 		}
-		// _UseRigidBody starts false and is set nowhere else, so this block and the rigidbody
-		// branch in FixedUpdate never run as shown.
-		if(_UseRigidBody){
+		if(rigidbody2D != null){
 			if(rigidbody2D != null){
 				_UseRigidBody = true;
 				Vector2 pivotDist = (_Pivot - transform.position).normalized;

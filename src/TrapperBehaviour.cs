@@ -48,7 +48,8 @@ public class TrapperBehaviour : MonoBehaviour {
 		}
 	}
 
-	void FixedUpdate(){
+	// Every frame, so a tap's one-frame button-down state is always seen.
+	void Update(){
 		if(_TrappedBall != null){
 			switch(_MyLaunchState){
 			case launchState.CENTERING:
@@ -56,8 +57,7 @@ public class TrapperBehaviour : MonoBehaviour {
 					if(_Type == trapType.ROTATE_UNTIL_TRAP){
 						_MySimpleRotate.enabled = false;
 					}
-					// Moves from entry offset to centre over _TrappingTime; counted with deltaTime
-					// even in FixedUpdate.
+					// Moves from entry offset to centre over _TrappingTime.
 					_TrappedBall.localPosition = Vector2.Lerp(_InititialPosition, Vector2.zero, (_TrappingTime-_TrappingCounter)/_TrappingTime);
 					_TrappingCounter -= Time.deltaTime;
 				}else{
