@@ -1105,10 +1105,10 @@ public class GameManager : MonoBehaviour {
     #region Native
     //This function is to update when the user press the maincontrol button
     //This also pause the game
-    void OnApplicationFocus(bool pauseStatus) {
+    void OnApplicationFocus(bool hasFocus) {
         // Losing focus during play presses the pause button, so the pause tween and state change
         // match a normal tap.
-        if (pauseStatus && _GameState == GameState.IN_WAVE) {
+        if (!hasFocus && _GameState == GameState.IN_WAVE) {
             _PauseButton.SendMessage("OnClick");
  
         }

@@ -169,9 +169,10 @@ public class PlayTests : GameTest
 		Run("key Escape", "wait 0.1");
 		Assert.Equal(GameState.IN_WAVE, State);
 
-		Run("send GameManager OnApplicationFocus false");
+		// Regaining focus leaves play alone; losing it pauses
+		Run("send GameManager OnApplicationFocus true");
 		Assert.Equal(GameState.IN_WAVE, State);
-		Run("send GameManager OnApplicationFocus true", "wait 0.1");
+		Run("send GameManager OnApplicationFocus false", "wait 0.1");
 		Assert.Equal(GameState.PAUSE, State);
 		Assert.Equal(0f, Time.timeScale);
 	}
