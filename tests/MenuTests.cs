@@ -113,6 +113,15 @@ public class MenuTests : GameTest
 		Assert.Equal(new[] { "sign in", "show achievements" }, PlayGamesPlatform.Records);
 		Run("send SettingsButton OnClick", "wait 0.5", "send LogOutButton OnClick", "send LeaderboardButton OnClick");
 		Assert.Equal(new[] { "sign out", "sign in", "show leaderboard" }, PlayGamesPlatform.Records.Skip(2));
+
+		// Progress made in a game and not saved yet is still there back on the menu
+		Play(0, 0);
+		DataManager.NotifyAchievement(achievementType.Destroy99Enemies, 1);
+		float progress = DataManager.achievements[(int)achievementType.Destroy99Enemies].currentValue;
+		GameManager._Reference._WaveTimeCurrent = 0.01f;
+		Run("wait 1.5", "send MenuButton OnClick", "wait 1.5");
+		Assert.Equal("main_menu", Application.loadedLevelName);
+		Assert.Equal(progress, DataManager.achievements[(int)achievementType.Destroy99Enemies].currentValue);
 	}
 
 	[Fact]

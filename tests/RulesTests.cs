@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -43,6 +44,10 @@ public class RulesTests : GameTest
 		// Wave 3: a line of three and one obstacle; wave 4: a 3 x 2 cluster; wave 8: a half circle of four
 		Assert.Equal(new[] { 4, 6, 4 }, new[] { 2, 3, 7 }.Select(w => Reader._Worlds[0].waves[w].obstacles.Count));
 		Assert.Equal(new[] { -1.95f, 0.05f, 2.05f }, Reader._Worlds[0].waves[2].obstacles.Take(3).Select(o => (float)Math.Round(o.position.x, 3)));
+
+		// On a device whose language writes a decimal comma the level files read the same
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Assert.Equal(new Vector2(1.5f, -0.25f), ReadWaves("<obstacle type=\"0\"><pos>1.5,-0.25</pos></obstacle>")[0][0].position);
 	}
 
 	[Fact]
@@ -189,7 +194,8 @@ public class RulesTests : GameTest
 		Play(0, 0);
 		Throw(-4.9f, -2, 0, 5, 0); // up the left side, out of the way while the obstacles appear
 		GameObject coward = Spawn(2, -3.5f, 3.5f), neighbour = Spawn(2, -2.3f, 3.5f), guarded = Spawn(3, 0, -3), passable = Spawn(4, -3, -3),
-			trapper = Spawn(5, 3, -1), rotating = Spawn(8, 3, 3.5f), mother = Spawn(1, 0, 3.5f);
+			trapper = Spawn(5, 3, -1), rotating = Spawn(8, 3, 3.5f), mother = Spawn(1, 0, 3.5f), sideways = Spawn(4, 0, -1);
+		sideways.transform.Rotate(0, 0, 90);
 		rotating.GetComponent<ObstacleBehaviour>()._HitPoints = 5;
 		Engine.Run(0.5f);
 
@@ -220,6 +226,9 @@ public class RulesTests : GameTest
 		Throw(-3, -1.5f, 0, -5, 0.3f);
 		Assert.True(Ball.rigidbody2D.velocity.y > 0);
 		Assert.True(passable == null);
+		// Turned to face left, it blocks a ball going right
+		Throw(-1.5f, -1, 5, 0, 0.3f);
+		Assert.True(Ball.rigidbody2D.velocity.x < 0);
 
 		// A trapper catches a powered ball, holds it, then fires it along its down axis
 		Throw(3, -2.5f, 0, 5);
@@ -232,9 +241,12 @@ public class RulesTests : GameTest
 		Throw(3, 2, 0, 5, 0.5f);
 		Assert.InRange(rotating.transform.Find("Sprite").eulerAngles.z, 150, 210);
 
-		// A dying mother gives birth, and the wave counts her children
+		// A dying mother gives birth once, even when a second ball hits her in the same frame, and the wave counts her children
 		int before = WaveManager._Reference._CurrentObstacles.Count;
+		float killed = DataManager.achievements[(int)achievementType.Destroy99Enemies].currentValue;
 		mother.SendMessage("ReceiveDamage", 1f);
+		mother.SendMessage("ReceiveDamage", 1f);
+		Assert.Equal(killed + 1, DataManager.achievements[(int)achievementType.Destroy99Enemies].currentValue);
 		List<GameObject> children = WaveManager._Reference._CurrentObstacles.Skip(before).ToList();
 		Assert.Equal(2, children.Count);
 		Assert.All(children, c => Assert.Equal("ObstacleChild(Clone)", c.name));
