@@ -21,11 +21,9 @@ public class SimpleRotate : MonoBehaviour {
 			_CenterPivot = true;
 		}
 		if(rigidbody2D != null){
-			if(rigidbody2D != null){
-				_UseRigidBody = true;
-				Vector2 pivotDist = (_Pivot - transform.position).normalized;
-				_AngleToPivot = rigidbody2D.rotation - (Mathf.Atan2(pivotDist.y, pivotDist.x) * Mathf.Rad2Deg);
-			}
+			_UseRigidBody = true;
+			Vector2 pivotDist = (_Pivot - transform.position).normalized;
+			_AngleToPivot = rigidbody2D.rotation - (Mathf.Atan2(pivotDist.y, pivotDist.x) * Mathf.Rad2Deg);
 			if(!_CenterPivot){
 				Vector3 pivotPos = _Pivot;
 				if(_LocalRotation && transform.parent != null){
