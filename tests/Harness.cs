@@ -31,6 +31,14 @@ public abstract class GameTest : IDisposable
 		Program.Start();
 	}
 
+	// Levels set as a saved game holds them, then a new launch reads the save.
+	protected void Relaunch(params (int world, int level, levelState state)[] levels)
+	{
+		foreach (var l in levels) Data.levelsInfo[l.world][l.level] = new LevelInfo { state = l.state };
+		Data.SaveData();
+		Launch();
+	}
+
 	// The game's static fields as a new process has them: captured at the first launch, put back at each.
 	static Dictionary<FieldInfo, object> initialStatics;
 

@@ -21,14 +21,6 @@ public class MenuTests : GameTest
 		return output.ToString();
 	}
 
-	// Levels set as a saved game holds them, then a new launch reads the save.
-	void Relaunch(params (int world, int level, levelState state)[] levels)
-	{
-		foreach (var l in levels) Data.levelsInfo[l.world][l.level] = new LevelInfo { state = l.state };
-		Data.SaveData();
-		Launch();
-	}
-
 	[Fact]
 	public void PackSelectShowsStarsLocksMascotsPuzzleProgressAndCowOnlyOnceUnlocked()
 	{

@@ -73,9 +73,7 @@ public class RulesTests : GameTest
 	{
 		Action<int> save = world => { DataManager._StartingWorld = world; Find("GameManager").SendMessage("SaveWaveResult"); };
 		// _CurrentWave 3, the last of worlds 1 to 3: the puzzle world after world 3 is not opened that way, world 2 after world 1 is
-		Data.levelsInfo[3][3] = new LevelInfo { state = levelState.Unblocked };
-		Data.SaveData();
-		Launch();
+		Relaunch((3, 3, levelState.Unblocked));
 		Play(3, 3, launch: false);
 		save(3);
 		Assert.Equal(levelState.Locked, Data.levelsInfo[4][0].state);
@@ -83,9 +81,7 @@ public class RulesTests : GameTest
 		Assert.Equal(levelState.Unblocked, Data.levelsInfo[2][0].state);
 
 		// _CurrentWave 1, the last puzzle level: the cow world after it is not opened that way; in world 0 level 2 opens
-		Data.levelsInfo[4][1] = new LevelInfo { state = levelState.Unblocked };
-		Data.SaveData();
-		Launch();
+		Relaunch((4, 1, levelState.Unblocked));
 		Play(4, 1, launch: false);
 		save(4);
 		Assert.Equal(levelState.Locked, Data.levelsInfo[5][0].state);
@@ -255,9 +251,7 @@ public class RulesTests : GameTest
 	[Fact]
 	public void TheDeathOfOneMemberOfAChainedCircleTakesTheRestOfTheChain()
 	{
-		Data.levelsInfo[2][3] = new LevelInfo { state = levelState.Unblocked };
-		Data.SaveData();
-		Launch();
+		Relaunch((2, 3, levelState.Unblocked));
 		Play(2, 3, launch: false); // a ring of six chained obstacles, the chain starter among them
 		List<GameObject> chain = WaveManager._Reference._CurrentObstacles.ToList();
 		Assert.Equal(6, chain.Count);
