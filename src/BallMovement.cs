@@ -51,7 +51,7 @@ public class BallMovement : MonoBehaviour {
 	}
 	
 	public static int _UnPoweredBounceCounter;
-	public static int _UnPoweredBoundeLimit = 10;
+	public static int _UnPoweredBounceLimit = 10;
 	
 	SpriteRenderer _MySpriteRenderer;
 	public GameObject _MyTrailRenderer;
@@ -122,8 +122,8 @@ public class BallMovement : MonoBehaviour {
 		
 		_CurrentlyTouching.Clear();
 		
-		// While power-up 3 is active the speed is left uncorrected.
-		if(!PowerUpManager._PowerUps[3].active) {
+		// While the finger power-up is active the speed is left uncorrected.
+		if(!PowerUpManager._PowerUps[(int)PowerUpType.FINGER].active) {
 			CorrectSpeed();
 		}
 	}
@@ -155,8 +155,8 @@ public class BallMovement : MonoBehaviour {
 			} else if(col.gameObject.tag == "Obstacle" && _Powered) { // IF OBSTACLE AND POWERED
 				col.gameObject.SendMessage("ReceiveDamage", _Damage, SendMessageOptions.DontRequireReceiver);
 			} else if(col.gameObject.tag == "Damaging" && _Powered && mainBall == this) {
-				// Power-up 6 keeps the ball powered through damaging hits.
-				if(PowerUpManager._Reference != null && !PowerUpManager._PowerUps[6].active) {
+				// The speed power-up keeps the ball powered through damaging hits.
+				if(PowerUpManager._Reference != null && !PowerUpManager._PowerUps[(int)PowerUpType.SPEED].active) {
 					// SET POWER TO FALSE
 					BallMovement.SetPower(false);
 					if(SoundManager._Reference != null)
@@ -182,7 +182,7 @@ public class BallMovement : MonoBehaviour {
 			if(!_Powered && this == mainBall) {
 				// A wall hit resets the counter and then counts as 1. After ten counted hits, the
 				// next hit restores power.
-				if(_UnPoweredBounceCounter < 10f) {
+				if(_UnPoweredBounceCounter < _UnPoweredBounceLimit) {
 					_UnPoweredBounceCounter++;
 				} else {
 					// BECAME POWERED
@@ -267,7 +267,7 @@ public class BallMovement : MonoBehaviour {
 		float newSpeed = _Powered?_PowerSpeed:_UnpowerSpeed;
 		if(_Accelerated)
 			newSpeed *= 1.5f;
-		if(PowerUpManager._PowerUps[6].active && GetComponent<SpeedPowerUp>() != null) {
+		if(PowerUpManager._PowerUps[(int)PowerUpType.SPEED].active && GetComponent<SpeedPowerUp>() != null) {
 			newSpeed *= GetComponent<SpeedPowerUp>()._SpeedMultiplier;
 		}
 		return newSpeed;

@@ -38,7 +38,7 @@ public class ExplosiveBallBehaviour : PowerUpBehaviour
 			Instantiate(_ExplosiveBallEffect, transform.position,transform.rotation);
 	
 		SoundManager._Reference.Play(Sound.Explosion);
-		CameraShake.Shake(0.3f);
+		CameraShake.Shake(CameraShake._ShakeTime);
 		
 		Collider2D[] colliders = Physics2D.OverlapCircleAll(transform.position, _Radius);
 		foreach(Collider2D collider in colliders)

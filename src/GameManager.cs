@@ -959,7 +959,7 @@ public class GameManager : MonoBehaviour {
 
         //We if the puzzle world should be unlocked
         //---------------------------
-        if (_TotalAmountOfScore >= 60f) {
+        if (_TotalAmountOfScore >= DataManager._StarsToUnlockPuzzle) {
             if (DataManager._Reference.levelsInfo[LevelReader._PuzzleWorldIndex][0].state == levelState.Locked) {
                 _WaveInfo.state = levelState.Unblocked;
                 _WaveInfo.score = 0;

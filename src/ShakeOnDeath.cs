@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Shakes the camera for 0.3 on death.
+/// Shakes the camera for the standard shake time on death.
 /// </summary>
 public class ShakeOnDeath : MonoBehaviour {
 
 	public void OnDeath () {
-		CameraShake.Shake(0.3f);
+		CameraShake.Shake(CameraShake._ShakeTime);
 	}
 }

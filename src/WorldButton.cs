@@ -97,7 +97,7 @@ public class WorldButton : MonoBehaviour
 			}
 		
 			// The fill reaches full at 60 stars; e.g. 30 stars gives 0.5.
-			_FillStar.fillAmount = prevScore / 60;
+			_FillStar.fillAmount = prevScore / DataManager._StarsToUnlockPuzzle;
 		}
 		else
 		{

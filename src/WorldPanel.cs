@@ -22,8 +22,8 @@ public class WorldPanel : MonoBehaviour
 		if (levelpanels.Length == 0) {
 			levelpanels = new LevelPanel[LevelReader._Reference._Worlds.Count];
 			int maxWorld = LevelReader._Reference._Worlds.Count - 1;
-			// The cow world is counted only when its first level's state is nonzero.
-			if((int)DataManager._Reference.levelsInfo[LevelReader._CowWorldIndex][0].state != 0)
+			// The cow world is counted only when its first level is not locked.
+			if(DataManager._Reference.levelsInfo[LevelReader._CowWorldIndex][0].state != levelState.Locked)
 				maxWorld ++;
 			for (currentWorld = 0; currentWorld < maxWorld; currentWorld++) {
 				Vector2 pos = new Vector2 ();
