@@ -238,7 +238,7 @@ public class BallMovement : MonoBehaviour {
 	// Individual Effects
 	//
 	public void PaddleHit() {
-		if((mainBall == this) == true) {
+		if(mainBall == this) {
 			SetPower(true);
 		}
 	}
@@ -259,7 +259,7 @@ public class BallMovement : MonoBehaviour {
 		if(currVel.sqrMagnitude < Mathf.Pow(speed, 2) * 0.95f ||
 			currVel.sqrMagnitude > Mathf.Pow(speed, 2) * 1.05f) {
 			// A zero velocity stays zero when normalized, so the ball is sent straight up.
-			rigidbody2D.velocity = (currVel.normalized == Vector2.zero ? Vector2.up.normalized : currVel.normalized) * speed;
+			rigidbody2D.velocity = (currVel.normalized == Vector2.zero ? Vector2.up : currVel.normalized) * speed;
 		}
 	}
 	

@@ -457,7 +457,7 @@ public class DataManager : MonoBehaviour {
 
 				float currentvalue = achievements[(int) type].currentValue*100/achievements[(int) type].goalValue;
 				PlayGamesPlatform.Instance.ReportProgress(
-					achievementTranslate[type].ToString(), 
+					achievementTranslate[type], 
 					currentvalue, 
 					null);
 			}
@@ -486,8 +486,8 @@ public class DataManager : MonoBehaviour {
 		for(int i = 0 ; i < PowerUpManager._PowerUps.Length ; i++){
 			if(PowerUpManager._PowerUps[i].waveUnblocked -1 == GameManager._CurrentWave)
 				if(!PowerUpManager._PowerUps[i].unblocked){
-					switch(i){
-						case 0:
+					switch((PowerUpType)i){
+						case PowerUpType.EXPLOSIVE:
 						{
 							Debug.Log(PowerUpType.EXPLOSIVE);
 							UnnotifiedAchivements.Add(achievementType.UnlockedExplosionPowerUp);
@@ -495,31 +495,31 @@ public class DataManager : MonoBehaviour {
 							
 							break;
 						}
-						case 1:
+						case PowerUpType.MULTIPLE:
 						{
 							UnnotifiedAchivements.Add(achievementType.UnlockedMultiballPowerUp);
 							PowerUpManager._Reference.unlockedPowerUps.Add(PowerUpType.MULTIPLE);
 							break;
 						}
-						case 2:
+						case PowerUpType.GOTHROUGH:
 						{
 							UnnotifiedAchivements.Add(achievementType.UnlockedGoThroughPowerUp);
 							PowerUpManager._Reference.unlockedPowerUps.Add(PowerUpType.GOTHROUGH);
 							break;
 						}
-						case 3:
+						case PowerUpType.FINGER:
 						{
 							UnnotifiedAchivements.Add(achievementType.UnlockedFingerPowerUp);
 							PowerUpManager._Reference.unlockedPowerUps.Add(PowerUpType.FINGER);
 							break;
 						}
-						case 6:
+						case PowerUpType.SPEED:
 						{
 							UnnotifiedAchivements.Add(achievementType.UnlockedSpeedPowerUp);
 							PowerUpManager._Reference.unlockedPowerUps.Add(PowerUpType.SPEED);
 							break;
 						}
-						case 7:
+						case PowerUpType.SHOOT:
 						{
 							UnnotifiedAchivements.Add(achievementType.UnlockedShootPowerUp);
 							PowerUpManager._Reference.unlockedPowerUps.Add(PowerUpType.SHOOT);
@@ -536,7 +536,7 @@ public class DataManager : MonoBehaviour {
 	void CheckAchievements(){
 		for(int i = 0 ; i < 39; i++ ){
 			if(achievements[i].unlocked){
-				achievementType type = (achievementType)((Enum.Parse(typeof(achievementType), i.ToString())));
+				achievementType type = (achievementType)i;
 
 				// NotifyAchievement skips unlocked ones, so they are reported here.
 				if(Social.localUser.authenticated)

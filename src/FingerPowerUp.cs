@@ -44,7 +44,7 @@ public class FingerPowerUp : PowerUpBehaviour
 			{
 				// The target's y is kept within ±6 world units.
 				newVelocity.y = Mathf.Clamp(newVelocity.y,-6,6);
-				rigidbody2D.velocity = (rigidbody2D.velocity * (1-_Attraction)) + (((Vector2)(newVelocity - (Vector2)transform.position)).normalized *_Speed) *_Attraction;
+				rigidbody2D.velocity = (rigidbody2D.velocity * (1-_Attraction)) + ((newVelocity - (Vector2)transform.position).normalized *_Speed) *_Attraction;
 
 			
 			}

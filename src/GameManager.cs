@@ -845,7 +845,7 @@ public class GameManager : MonoBehaviour {
         BallMovement.mainBall.SendMessage("ResetPowerUp");
         // The ball is parented to the second paddle. This needs at least two paddles.
         BallMovement.mainBall.transform.parent = _Paddles[1].transform;
-        BallMovement.mainBall.transform.localPosition = Vector2.zero + new Vector2(0, -0.3f);
+        BallMovement.mainBall.transform.localPosition = new Vector2(0, -0.3f);
         BallMovement.mainBall.rigidbody2D.velocity = Vector2.zero;
         
 

@@ -24,7 +24,7 @@ public class LevelButton : MonoBehaviour
 		// The state minus one gives the star count, with -1 meaning locked; e.g. a two-star state
 		// gives 2.
 		int _stars = ((int)(DataManager._Reference.levelsInfo [_World] [_Level].state)) - 1;
-		_MyButton.isEnabled = !(_stars == -1);
+		_MyButton.isEnabled = _stars != -1;
 
 
 		_Lock.gameObject.SetActive (_stars == -1);

@@ -61,7 +61,7 @@ public class SoundManager : MonoBehaviour
 	public void SetMusic (bool on)
 	{
 		// Muting sets volume rather than stopping, so the track keeps its position.
-		_Music[(int)GetMusicForLevel()].volume = on == true ? 0.9f : 0f;
+		_Music[(int)GetMusicForLevel()].volume = on ? 0.9f : 0f;
 	}
 	
 	public void SetSFXOff ()

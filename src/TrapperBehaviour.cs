@@ -14,7 +14,7 @@ public class TrapperBehaviour : MonoBehaviour {
 	public float _LaunchingTime = 0.2f;
 	private float _LaunchingCounter;
 	private Transform _TrappedBall;
-	Vector2 _InititialPosition = Vector2.zero;
+	Vector2 _InitialPosition = Vector2.zero;
 	public trapType _Type;
 	private SimpleRotate _MySimpleRotate;
 	private launchState _MyLaunchState;
@@ -39,7 +39,7 @@ public class TrapperBehaviour : MonoBehaviour {
 			_TrappedBall.rigidbody2D.velocity = Vector2.zero;
 			// Parenting makes the ball follow the trapper's rotation while held.
 			_TrappedBall.parent = transform;
-			_InititialPosition = _TrappedBall.transform.localPosition;
+			_InitialPosition = _TrappedBall.localPosition;
 			if(_Type == trapType.ROTATE_AFTER_TRAP){
 				_MySimpleRotate.enabled = false;
 			}
@@ -58,7 +58,7 @@ public class TrapperBehaviour : MonoBehaviour {
 						_MySimpleRotate.enabled = false;
 					}
 					// Moves from entry offset to centre over _TrappingTime.
-					_TrappedBall.localPosition = Vector2.Lerp(_InititialPosition, Vector2.zero, (_TrappingTime-_TrappingCounter)/_TrappingTime);
+					_TrappedBall.localPosition = Vector2.Lerp(_InitialPosition, Vector2.zero, (_TrappingTime-_TrappingCounter)/_TrappingTime);
 					_TrappingCounter -= Time.deltaTime;
 				}else{
 					_TrappedBall.localPosition = Vector2.zero;
@@ -74,7 +74,7 @@ public class TrapperBehaviour : MonoBehaviour {
 				}
 				break;
 			case launchState.SPIN:
-				_TrappedBall.localPosition = new Vector2(0, 0);
+				_TrappedBall.localPosition = Vector2.zero;
 				// In SPIN the ball waits for a mouse click or a new touch before launching.
 				if(Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)){
 					_MySimpleRotate.enabled = false;
