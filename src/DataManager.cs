@@ -78,7 +78,7 @@ public class DataManager : MonoBehaviour {
 	public XmlDocument xmlDoc;
 	public static List<Dictionary<string,string>> data = new List<Dictionary<string,string>>();
 	public achivementData[] nonStaticAchievements = new achivementData[39];
-	private Dictionary<string,string> obj;
+	private Dictionary<string,string> saveValues;
 
 	public List<List<LevelInfo>> levelsInfo = new List<List<LevelInfo>>();
 
@@ -204,58 +204,58 @@ public class DataManager : MonoBehaviour {
 		foreach (XmlNode node in nodes)
 		{
 			XmlNodeList lvlNode = node.ChildNodes;
-			obj = new Dictionary<string, string>();
+			saveValues = new Dictionary<string, string>();
 
 
 			foreach (XmlNode atrib in lvlNode){
 				if(atrib.Name == "current_wave")
-					obj.Add("current_wave",atrib.InnerText);
+					saveValues.Add("current_wave",atrib.InnerText);
 				if(atrib.Name == "current_score")
-					obj.Add("current_score",atrib.InnerText);
+					saveValues.Add("current_score",atrib.InnerText);
 				if(atrib.Name == "current_multiplier")
-					obj.Add("current_multiplier",atrib.InnerText);
+					saveValues.Add("current_multiplier",atrib.InnerText);
 				if(atrib.Name == "high_score")
-					obj.Add("high_score",atrib.InnerText);
+					saveValues.Add("high_score",atrib.InnerText);
 				if(atrib.Name == "high_wave")
-					obj.Add("high_wave",atrib.InnerText);
+					saveValues.Add("high_wave",atrib.InnerText);
 
 				if(atrib.Name == "achievement"){
-					obj.Add("achievement_" + atrib.Attributes["name"].Value,atrib.InnerText);
-					obj.Add("achievement_" + atrib.Attributes["name"].Value + "_unblocked",atrib.Attributes["unblocked"].Value);
-					obj.Add("achievement_" + atrib.Attributes["name"].Value + "_shown",atrib.Attributes["shown"].Value);
+					saveValues.Add("achievement_" + atrib.Attributes["name"].Value,atrib.InnerText);
+					saveValues.Add("achievement_" + atrib.Attributes["name"].Value + "_unblocked",atrib.Attributes["unblocked"].Value);
+					saveValues.Add("achievement_" + atrib.Attributes["name"].Value + "_shown",atrib.Attributes["shown"].Value);
 				}
 					
 
 				if(atrib.Name == "level"){
-					obj.Add("level_" + atrib.Attributes["world"].Value + "_" + atrib.Attributes["number"].Value,atrib.Attributes["state"].Value);
-					obj.Add("level_" + atrib.Attributes["world"].Value + "_" + atrib.Attributes["number"].Value + "_score",atrib.Attributes["score"].Value);
+					saveValues.Add("level_" + atrib.Attributes["world"].Value + "_" + atrib.Attributes["number"].Value,atrib.Attributes["state"].Value);
+					saveValues.Add("level_" + atrib.Attributes["world"].Value + "_" + atrib.Attributes["number"].Value + "_score",atrib.Attributes["score"].Value);
 				}
 
 				if(atrib.Name == "music")
-					obj.Add("music",atrib.InnerText);
+					saveValues.Add("music",atrib.InnerText);
 				if(atrib.Name == "sfx")
-					obj.Add("sfx",atrib.InnerText);
+					saveValues.Add("sfx",atrib.InnerText);
 				if(atrib.Name == "control_mode_touch" ){
-					obj.Add("control_mode_touch",atrib.InnerText);
+					saveValues.Add("control_mode_touch",atrib.InnerText);
 				}
 				if(atrib.Name == "sensitivity" ){
-					obj.Add("sensitivity",atrib.InnerText);
+					saveValues.Add("sensitivity",atrib.InnerText);
 				}
 				if(atrib.Name == "tutorial_shown" ){
-					obj.Add("tutorial_shown",atrib.InnerText);
+					saveValues.Add("tutorial_shown",atrib.InnerText);
 				}
 				if(atrib.Name == "no_ads" ){
-					obj.Add("no_ads",atrib.InnerText);
+					saveValues.Add("no_ads",atrib.InnerText);
 				}
 				if(atrib.Name == "fb_liked" ){
-					obj.Add("fb_liked",atrib.InnerText);
+					saveValues.Add("fb_liked",atrib.InnerText);
 				}
 				if(atrib.Name == "tw_follow" ){
-					obj.Add("tw_follow",atrib.InnerText);
+					saveValues.Add("tw_follow",atrib.InnerText);
 				}
 			}
 		}
-		data.Add(obj);
+		data.Add(saveValues);
 	}
 
 	public void LoadData(){
