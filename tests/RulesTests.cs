@@ -9,7 +9,7 @@ using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
-// Level packs, then the rules the jobs rest on: stars, unlocks, ball power, score streaks, level shapes,
+// Level packs, then the rules the game rests on: stars, unlocks, ball power, score streaks, level shapes,
 // obstacle behaviours, a damaged save, a refused sign-in and a missing sound source.
 public class RulesTests : GameTest
 {
