@@ -14,7 +14,7 @@ public class CameraShake : MonoBehaviour {
 			Vector3 _Shake = new Vector2(Random.value, Random.value) * _ShakeAmount;
 			// Undo the previous frame's offset before adding the new one, so the camera never
 			// drifts from its rest position.
-			Camera.main.transform.position += _LastShake * (-1) + _Shake;
+			Camera.main.transform.position += -_LastShake + _Shake;
 			_LastShake = _Shake;
 			_ShakeCounter -= Time.fixedDeltaTime;
 		} else if (_ShakeCounter > -1) {

@@ -71,7 +71,7 @@ public class MenuManager : MonoBehaviour {
 	public void OpenFacebook()
 	{
 		// Saves only on the first visit, to avoid writing the same data again.
-		if(DataManager._Reference.fb_liked == false)
+		if(!DataManager._Reference.fb_liked)
 		{
 			DataManager._Reference.fb_liked = true;
 			DataManager._Reference.SaveData();
@@ -81,7 +81,7 @@ public class MenuManager : MonoBehaviour {
 	
 	public void OpenTwitter()
 	{
-		if(DataManager._Reference.tw_follow == false)
+		if(!DataManager._Reference.tw_follow)
 		{
 			DataManager._Reference.tw_follow = true;
 			DataManager._Reference.SaveData();

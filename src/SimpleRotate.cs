@@ -60,9 +60,8 @@ public class SimpleRotate : MonoBehaviour {
 				if(_LocalRotation && transform.parent != null){
 					pivotPos += transform.parent.position;
 				}
-				Vector2 pivotDist = new Vector2();
 				Vector2 orbitalDirection = (Vector2)(transform.position - pivotPos);
-				pivotDist = (Vector2)(Quaternion.AngleAxis(_Speed * Time.fixedDeltaTime, Vector3.forward) * orbitalDirection);
+				Vector2 pivotDist = (Vector2)(Quaternion.AngleAxis(_Speed * Time.fixedDeltaTime, Vector3.forward) * orbitalDirection);
 				// Renormalising the rotated offset keeps the orbit radius fixed against drift.
 				pivotDist = pivotDist.normalized * _DistanceToPivot * transform.lossyScale.x + (Vector2)pivotPos;
 				//Correct position
